@@ -1,0 +1,73 @@
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public class ButtonListener : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
+{
+    private bool _pressed;
+    private PointerEventData _currentEvent;
+    [SerializeField] private bool _isMultiTouch;
+        
+        [SerializeField] private float _maxScale = 1f;
+
+    public event System.Action<PointerEventData> BtnDown;
+    public event System.Action<PointerEventData> BtnUp;
+
+    static int CountDownBtn = 0;
+
+    public void OnPointerDown(PointerEventData eventData)
+    {
+        CountDownBtn++;
+        transform.DOScale(_maxScale, 0.2f);
+        _currentEvent = eventData;
+        _pressed = true;
+    }
+
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        CountDownBtn--;
+        CountDownBtn = Mathf.Max(0, CountDownBtn);
+        transform.DOScale(1f, 0.2f);
+        _currentEvent = eventData;
+        _pressed = false;
+    }
+
+    private void Update()
+    {
+        if (_currentEvent != null)
+        {
+            if (_pressed)
+            {
+                if (BtnDown != null)
+                {
+                    if (CountDownBtn == 1 || _isMultiTouch)
+                    {
+                        BtnDown(_currentEvent);
+                    }
+                }
+            }
+            else
+            {
+                if (BtnUp != null)
+                {
+                    BtnUp(_currentEvent);
+                }
+
+                _currentEvent = null;
+            }
+        }
+    }
+
+    private void OnApplicationFocus(bool hasFocus)
+    {
+        if (!hasFocus)
+        {
+            transform.DOScale(1f, 0.2f);
+        }
+    }
+
+    public static void ResetButtonListener()
+    {
+        CountDownBtn = 0;
+    }
+}

@@ -1,0 +1,14 @@
+/*
+ * Product contract exposing a border level expansion as an integer.
+ */
+using DRARITEC.Cubes.UI.Panel;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DRARITEC.Cubes.Config
+{
+    public interface IProductBorder
+    {
+        int BorderLevelExpanse { get; }
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace DRARITEC.Cubes.Effects
+{
+    public class CraftEffect : MonoBehaviour
+    {			
+    }
+}

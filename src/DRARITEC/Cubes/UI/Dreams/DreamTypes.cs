@@ -1,0 +1,13 @@
+/*
+ * Dream entry kinds: unknown cube or object, known object, locked cube.
+ */
+namespace DRARITEC.Cubes.UI.Dreams
+{
+    public enum DreamTypes
+    {
+        UnknownCube,
+        UnknownObject,
+        KnownObject,
+        LockedCube
+    }
+}

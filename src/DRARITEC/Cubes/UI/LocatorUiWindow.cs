@@ -1,0 +1,21 @@
+using UnityEngine;
+
+namespace DRARITEC.Cubes.UI
+{
+    public class LocatorUiWindow : TutorialLocatorBase
+    {
+        [SerializeField] private Transform _unknowObjectIcon;
+        
+        private void Awake()
+        {
+            GetComponent<Window>().Closing += WindowClosing;
+        }
+        
+        private void WindowClosing()
+        {
+            OnClickAction?.Invoke();
+        }
+
+        public override Transform LocationTransform => _unknowObjectIcon;
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using UnityDI.SceneObjectBinding;
+using UnityEngine;
+using UnityEngine.Video;
+
+namespace DRARITEC.Cubes.Video
+{
+    [RequireComponent(typeof(VideoPlayer))]
+    public class MediaPlayerWrapper : SceneObject
+    {
+        private VideoPlayer _player;
+
+        private const string VideoFolderPath = "Video/{0}";
+
+        Action onComplete;
+
+        public override void Awake()
+        {
+            base.Awake();
+            _player = GetComponent<VideoPlayer>();
+            _player.playOnAwake = false;
+        }
+
+        public void PlayClip(string clipName, Action OnComplete = null)
+        {
+            onComplete = OnComplete;
+            string path = String.Format(VideoFolderPath, clipName);
+            VideoClip vc = Resources.Load<VideoClip>(path);
+            _player.clip = vc;
+            _player.Play();
+
+            _player.loopPointReached += VideoComplete;
+        }
+
+        private void VideoComplete(VideoPlayer source)
+        {
+            _player.loopPointReached -= VideoComplete;
+
+            if (onComplete != null)
+            {
+                onComplete();
+            }
+        }
+    }
+}

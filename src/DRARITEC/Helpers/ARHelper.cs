@@ -1,0 +1,7 @@
+namespace DRARITEC.Helpers
+{
+	public static class ARHelper
+	{
+		public static bool IsArSupported => false;
+	}
+}

@@ -1,0 +1,10 @@
+/*
+ * Contract with a single parameterless Initialize call.
+ */
+namespace UnityDI
+{
+    public interface IInitializable
+    {
+        void Initialize();
+    }
+}
