@@ -1,12 +1,10 @@
 using DRARITEC.Cubes.Cells;
 using DRARITEC.Cubes.Config;
-using DRARITEC.Cubes.Extensions;
 using DRARITEC.Cubes.Game;
 
 using DRARITEC.Generic.Extensions;
 using DRARITEC.Generic.Monads;
 using DRARITEC.Unity.Extensions;
-using DRARITEC.Unity.UI.Extensions;
 
 using DG.Tweening;
 

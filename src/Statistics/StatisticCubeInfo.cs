@@ -10,7 +10,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.Serialization;
 using System;
 using Cubes.Craft;
-using DRARITEC.Cubes.Products;
+using UnityDI;
 using Object = System.Object;
 
 namespace Statistics

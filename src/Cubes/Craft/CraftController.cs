@@ -5,12 +5,8 @@ using DRARITEC.Cubes.Config;
 using DRARITEC.Cubes.InputControl;
 using DRARITEC.Cubes.Missions;
 using DRARITEC.Cubes.UI;
-using DRARITEC.Cubes.UI.Mixed;
-using DRARITEC.Cubes.Ufo;
 using DRARITEC.MoveObject;
 using DRARITEC.Save;
-using DRARITEC.Statistics;
-using DRARITEC.Utilities.Extensions;
 using UnityDI;
 using UnityDI.SceneObjectBinding;
 using UnityEngine;
@@ -18,7 +14,6 @@ using UnityEngine.Assertions;
 using System.Linq;
 using DRARITEC.UI;
 using UniRx;
-using UnityDI.SceneManagement;
 
 namespace Cubes.Craft
 {

@@ -1,6 +1,7 @@
 /*
  * Crafting a dragged object returns a UniRx Unit stream for the caller to subscribe to.
  */
+using System;
 using UniRx;
 namespace Cubes.Craft
 {

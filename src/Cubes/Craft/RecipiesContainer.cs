@@ -1,4 +1,3 @@
-using Cubes.Game;
 using System.Collections.Generic;
 using System.Linq;
 using UnityDI;

@@ -45,7 +45,7 @@ namespace DRARITEC.Audio
 			}
 
 			var reactionCubes = GameController.DragObjects
-				.Where(d => d.ElementType == ElementTypes.Cube &&
+				.Where(d => d.ElementType == ElementTypes.Cubes &&
 				            d != dragObject &&
 				            d.HasCells &&
 				            !d.IsSleeping &&
@@ -59,7 +59,7 @@ namespace DRARITEC.Audio
 
 			SetCooldownForId(dragObject.Id);
 
-			if (dragObject.ElementType == ElementTypes.Cube)
+			if (dragObject.ElementType == ElementTypes.Cubes)
 			{
 				PlayReactionOnCube(dragObject, reactionCubes);
 			}

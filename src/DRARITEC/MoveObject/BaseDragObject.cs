@@ -257,7 +257,7 @@ namespace DRARITEC.MoveObject
             }
             else
             {
-                Sound sound = ElementType == ElementTypes.Cube ? ConfigSounds.OnDropCube : ConfigSounds.OnDropObject;
+                Sound sound = ElementType == ElementTypes.Cubes ? ConfigSounds.OnDropCube : ConfigSounds.OnDropObject;
                 sound.Play();
             }
         }

@@ -12,6 +12,8 @@ namespace DRARITEC.Cubes.Cells
         Sand,
         Water,
         Granit,
+        Air,
+        Unknown,
     }
 
     public enum AdjacentCellType

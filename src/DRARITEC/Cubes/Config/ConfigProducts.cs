@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using DRARITEC.IAP;
-using DRARITEC.Statistics;
+using Statistics;
 using UnityEngine;
 
 namespace DRARITEC.Cubes.Config

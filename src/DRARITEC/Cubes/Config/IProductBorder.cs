@@ -1,7 +1,6 @@
 /*
  * Product contract exposing a border level expansion as an integer.
  */
-using DRARITEC.Cubes.UI.Panel;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@
  * Product contract listing the string ids of objects a pack contains.
  */
 using System.Collections.Generic;
-using DRARITEC.Cubes.UI.Panel;
 using UnityEngine;
 using UnityEngine.UI;
 

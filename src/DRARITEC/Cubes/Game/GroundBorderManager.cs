@@ -7,7 +7,7 @@ using DRARITEC.Unity.Extensions;
 using DRARITEC.Generic.Extensions;
 using System.Collections.Generic;
 using DRARITEC.Cubes.Cells;
-using DRARITEC.Cubes.Extensions;
+using UnityDI;
 using DRARITEC.Cubes.UI;
 using UnityUi.Localization;
 using DRARITEC.Cubes.Purchases;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cubes.prototype;
-using Cubes.Prototype;
 using DRARITEC.Cubes.Cells;
 using DRARITEC.Cubes.Config;
 using DRARITEC.Cubes.Game;
@@ -204,7 +203,7 @@ namespace DRARITEC.Cubes.InputControl
                                 .DoOnCompleted(() =>
                                 {
                                     _bdoTapped.UpdateAllBottomCells();
-                                    DragController.StartDrag(_bdoTapped, bdoIndex, hit.point);
+                                    DragController.StartDrag(_bdoTapped, bdoIndex, hit.point, false);
                                     _bdoTapped = null;
                                     State = InputStates.DraggingObjects;
                                 }).Subscribe();

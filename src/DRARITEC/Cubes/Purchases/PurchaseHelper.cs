@@ -7,16 +7,12 @@
  * Closed event.
  */
 using System.Linq;
-using DRARITEC.Cubes.Ui.Pack;
-using UnityUi.Common;
-using UnityUi.Windows;
 using DRARITEC.Cubes.Ui.Purchases;
 using UnityEngine;
 using UnityUi.Localization;
 using DRARITEC.Cubes.UI;
 using DRARITEC.Cubes.Config;
-using DRARITEC.Cubes.Sources;
-using DRARITEC.Cubes.Statistics;
+using Statistics;
 using DRARITEC.Generic.Extensions;
 
 namespace DRARITEC.Cubes.Purchases {

@@ -40,7 +40,7 @@ namespace DRARITEC.Cubes.Purchases
         private void OnPurchaseProcessCompleted(PurchaseResult result, string purchaseId)
         {
             // Failed or cancelled results have no effect here.
-            if (result != PurchaseResult.Success)
+            if (result != PurchaseResult.Succeeded)
             {
                 return;
             }

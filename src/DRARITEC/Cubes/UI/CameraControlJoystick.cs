@@ -105,13 +105,13 @@ namespace DRARITEC.Cubes.UI
         private void Rotate(float delta)
         {
             CameraGroup
-                .AddToAngleY(-delta * ConfigCamera.JoystickSensitivityX, restrictCameraMovement: false);
+                .AddToAngleY(-delta * ConfigCamera.JoystickSensitivityX, force: false);
         }
 
         private void Scale(float delta)
         {
             CameraGroup
-                .AddToCameraPositionY(delta * ConfigCamera.JoystickSensitivityY, restrictCameraMovement: false);
+                .AddToCameraPositionY(delta * ConfigCamera.JoystickSensitivityY, force: false);
         }
 
         public void OnPointerEnter(PointerEventData eventData)

@@ -1,8 +1,6 @@
 using System.Linq;
 using DG.Tweening;
 using DRARITEC.Cubes.Cells;
-using DRARITEC.Cubes.Dreams;
-using DRARITEC.Cubes.Inventory;
 using DRARITEC.Cubes.Marker;
 using DRARITEC.Generic.Extensions;
 using DRARITEC.MoveObject;

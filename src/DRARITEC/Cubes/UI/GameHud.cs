@@ -1,3 +1,4 @@
+using System;
 using Assets.Scripts.UI.NewObject;
 using Cubes;
 using Cubes.Craft;

@@ -12,8 +12,6 @@ using Object = UnityEngine.Object;
 using UniRx;
 using DRARITEC.MoveObject;
 using DRARITEC.Unity;
-using DRARITEC.Unity.UI;
-using DRARITEC.Unity.Routines;
 using DRARITEC.Generic.Routines;
 
 namespace DRARITEC.Cubes.UI

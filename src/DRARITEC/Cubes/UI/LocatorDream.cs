@@ -8,8 +8,9 @@ namespace DRARITEC.Cubes.UI
         [SerializeField] private Transform _locator;
         private DreamMap _dreamMapController;
         
-        private void Awake()
+        public override void Awake()
         {
+            base.Awake();
             _dreamMapController = GetComponent<DreamMap>();
             _dreamMapController.OnClick += DreamMapControllerOnClick;
         }

@@ -1,5 +1,4 @@
 using DRARITEC.Cubes.Marker;
-using DRARITEC.Cubes.UIHandler;
 using UnityEngine;
 using Vector3 = UnityEngine.Vector3;
 
@@ -10,8 +9,9 @@ namespace DRARITEC.Cubes.UI
         [SerializeField] private Transform _markerTransform;
         private ExtentionMarkerController _extentionMarker;
 
-        private void Awake()
+        public override void Awake()
         {
+            base.Awake();
             _extentionMarker = GetComponent<ExtentionMarkerController>();
             _extentionMarker.OnExtentionMarkerClick += OpenExtentionWindow;
         }

@@ -12,8 +12,9 @@ namespace DRARITEC.Cubes.UI
         private MarkerController _marker;
 
 
-        private void Awake()
+        public override void Awake()
         {
+            base.Awake();
             _marker = GetComponent<MarkerController>();
             _marker.OnMarkerButtonClick += OnMarkerButtonClick;
         }

@@ -6,8 +6,9 @@ namespace DRARITEC.Cubes.UI
     {
         [SerializeField] private Transform _unknowObjectIcon;
         
-        private void Awake()
+        public override void Awake()
         {
+            base.Awake();
             GetComponent<Window>().Closing += WindowClosing;
         }
         

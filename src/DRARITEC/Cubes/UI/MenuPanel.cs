@@ -5,7 +5,6 @@ using System.Linq;
 using DG.Tweening;
 using DRARITEC.Save;
 using DRARITEC.Unity.Extensions;
-using Saves;
 using UniRx;
 using UnityDI;
 using UnityDI.SceneObjectBinding;

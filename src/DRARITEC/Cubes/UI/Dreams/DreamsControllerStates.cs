@@ -5,7 +5,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using DRARITEC.Cubes.Craft;
 using DRARITEC.Cubes.InputControl;
 using DRARITEC.Generic.Config;
 using DRARITEC.Unity;

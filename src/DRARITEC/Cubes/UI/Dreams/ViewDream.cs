@@ -6,7 +6,7 @@ using UnityDI;
 using UnityDI.SceneObjectBinding;
 using UnityEngine;
 using UnityEngine.UI;
-using Window = DRARITEC.UI.Window;
+using Window = DRARITEC.Cubes.UI.Window;
 
 namespace DRARITEC.Cubes.UI.Dreams
 {

@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine (UnityEngine.EventSystems): UIBehaviour, the base of the UI components.
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        /// <summary>Enabled on an active object.</summary>
+        public virtual bool IsActive() => enabled && gameObject.activeInHierarchy;
+    }
+}

@@ -1,0 +1,32 @@
+// Stand-in for the Unity engine (UnityEngine): rays (origin and unit direction).
+namespace UnityEngine
+{
+    public struct Ray
+    {
+        private Vector3 _direction;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            this.origin = origin;
+            _direction = direction.normalized;
+        }
+
+        public Vector3 origin { get; set; }
+
+        public Vector3 direction
+        {
+            get { return _direction; }
+            set { _direction = value.normalized; }
+        }
+
+        public Vector3 GetPoint(float distance)
+        {
+            return origin + _direction * distance;
+        }
+
+        public override string ToString()
+        {
+            return "Origin: " + origin + ", Dir: " + _direction;
+        }
+    }
+}
