@@ -64,6 +64,7 @@ namespace Cubes.Craft
                 .Select(ch => ch.OnCraft(dragObject, isNewCraft))
                 .Concat()
                 .DoOnCompleted(CheckIfAllObjectsAvailable)
+                .DoOnCompleted(() => InputController.SetBlockAfterCraft(false))
                 .Subscribe();
         }
 

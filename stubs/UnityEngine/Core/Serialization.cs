@@ -170,7 +170,7 @@ namespace UnityEngine
                 }).Where(x => x.FullName == name || x.Name == name).ToList();
                 type = all.FirstOrDefault(x => x.FullName == name)
                     ?? all.FirstOrDefault(x => typeof(Object).IsAssignableFrom(x)) ?? all.FirstOrDefault();
-                if (all.Count > 1 && type.FullName != name)
+                if (all.Count(x => typeof(Object).IsAssignableFrom(x)) > 1 && type.FullName != name)
                 {
                     Debug.LogWarning("Type name '" + name + "' is ambiguous; using " + type.FullName);
                 }
