@@ -1,14 +1,201 @@
-// The start: does Unity's part for the game's scripts (loads the game, runs frames).
+// The start: does Unity's part for the game's scripts. It points the engine stand-in at the Resources
+// folder and a data folder, sets the build scene list, puts the game's start component (GameStart) on
+// a new GameObject, as Unity finds it in the first scene, and runs frames, reading one command a line
+// from standard input and printing the game's log:
+//   wait S               run frames for S seconds of game time
+//   tap T                a finger down and up on the screen point where target T is seen
+//   hold T S             a finger held there for S seconds
+//   drag T1 T2 [S]       a finger from T1 to T2 over S seconds (default 0.5)
+//   pinch D              two fingers moving apart by D pixels (negative: together)
+//   twist A              two fingers turning by A degrees around the screen centre
+//   click PATH           the EventSystem's click on the UI object at PATH
+//   icon-drag PATH T     a drag from the UI object at PATH to target T (UI drag events and a finger together)
+//   key NAME             a key pressed for one frame (KeyCode name: Escape, Space, F, ...)
+//   webview MESSAGE      the web view (GameObject "WebView") receives the page message
+//   quit                 the application quits (the game saves) and the program ends
+// A target T is a GameObject path (GameObject.Find) or a world point x,y,z. Lines starting with # are skipped.
+// Usage: dotnet run --project examples/Play [-- DATA_FOLDER] < script.txt  (else $CUBES_DATA, else a temp folder)
+using System;
+using System.Globalization;
+using System.Linq;
+using DRARITEC.Cubes;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Play
 {
     public static class Program
     {
+        /// <summary>The build list: the permission scene, the intro video, then the scenes the code loads by name.</summary>
+        public static readonly string[] Scenes = { "Permission", "Video", "Start", "MainMenu", "Game", "GameAr", "Intro", "Outro" };
+
+        private const float MoveSeconds = 0.5f;
+
         public static void Main(string[] args)
         {
-            Host.Init();
-            Host.RunFrames(1);
+            Host.Init(null, args.Length > 0 ? args[0] : null);
+            Host.Scenes = Scenes;
+            new GameObject("GameStart").AddComponent<GameStart>();
+
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#"))
+                {
+                    continue;
+                }
+                Console.WriteLine("> " + line);
+                try
+                {
+                    if (!Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)))
+                    {
+                        return;
+                    }
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("! " + e.Message);
+                }
+            }
+        }
+
+        /// <summary>Runs one command; false after quit.</summary>
+        private static bool Run(string[] a)
+        {
+            switch (a[0])
+            {
+                case "wait":
+                    Host.RunSeconds(Number(a[1]));
+                    break;
+                case "tap":
+                    Finger(Point(a[1]), Point(a[1]), 0f);
+                    break;
+                case "hold":
+                    Finger(Point(a[1]), Point(a[1]), Number(a[2]));
+                    break;
+                case "drag":
+                    Finger(Point(a[1]), Point(a[2]), a.Length > 3 ? Number(a[3]) : MoveSeconds);
+                    break;
+                case "pinch":
+                    TwoFingers(Number(a[1]), 0f);
+                    break;
+                case "twist":
+                    TwoFingers(0f, Number(a[1]));
+                    break;
+                case "click":
+                    Console.WriteLine(EventSystem.current.Click(Find(a[1])) ? "clicked" : "! no click handler took the click");
+                    Host.Frame();
+                    break;
+                case "icon-drag":
+                    IconDrag(Find(a[1]), Point(a[2]));
+                    break;
+                case "key":
+                    Input.SetKeyDown(Enum.Parse<KeyCode>(a[1], true));
+                    Host.Frame();
+                    break;
+                case "webview":
+                    Find("WebView").GetComponent<UniWebView>().ReceiveMessage(string.Join(" ", a.Skip(1)));
+                    Host.Frame();
+                    break;
+                case "quit":
+                    Host.Quit();
+                    return false;
+                default:
+                    Console.WriteLine("! unknown command " + a[0]);
+                    break;
+            }
+            return true;
+        }
+
+        private static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+        private static GameObject Find(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go == null)
+            {
+                throw new ArgumentException("no active GameObject " + path);
+            }
+            return go;
+        }
+
+        /// <summary>The screen point where the target is seen: a UI object's centre, else the camera's projection.</summary>
+        private static Vector2 Point(string target)
+        {
+            string[] xyz = target.Split(',');
+            if (xyz.Length == 3 && float.TryParse(xyz[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _))
+            {
+                return Camera.main.WorldToScreenPoint(new Vector3(Number(xyz[0]), Number(xyz[1]), Number(xyz[2])));
+            }
+            GameObject go = Find(target);
+            return go.transform is RectTransform ? EventSystem.ScreenPointOf(go) : (Vector2)Camera.main.WorldToScreenPoint(go.transform.position);
+        }
+
+        private static Touch Touch(int finger, Vector2 position, TouchPhase phase) => new Touch { fingerId = finger, position = position, phase = phase };
+
+        private static int Frames(float seconds) => Math.Max(1, (int)Math.Ceiling(seconds / Host.FrameStep - 1e-4));
+
+        /// <summary>One finger: down at from, moved to to over the seconds (held still when from is to), lifted.</summary>
+        private static void Finger(Vector2 from, Vector2 to, float seconds)
+        {
+            Input.SetTouches(Touch(0, from, TouchPhase.Began));
+            Host.Frame();
+            int n = Frames(seconds);
+            for (int i = 1; seconds > 0f && i <= n; i++)
+            {
+                if (from != to)
+                {
+                    Input.SetTouches(Touch(0, Vector2.Lerp(from, to, (float)i / n), TouchPhase.Moved));
+                }
+                Host.Frame();
+            }
+            Input.SetTouches(Touch(0, to, TouchPhase.Ended));
+            Host.Frame();
+        }
+
+        /// <summary>Two fingers around the screen centre: their distance grows by spread pixels and they turn by degrees.</summary>
+        private static void TwoFingers(float spread, float degrees)
+        {
+            var centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            const float Radius = 100f;
+            Func<int, float, Vector2> at = (finger, t) =>
+            {
+                float angle = (degrees * t + (finger == 0 ? 180f : 0f)) * Mathf.Deg2Rad;
+                float r = Radius + spread * t / 2f;
+                return centre + new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)) * r;
+            };
+            Input.SetTouches(Touch(0, at(0, 0f), TouchPhase.Began), Touch(1, at(1, 0f), TouchPhase.Began));
+            Host.Frame();
+            int n = Frames(MoveSeconds);
+            for (int i = 1; i <= n; i++)
+            {
+                float t = (float)i / n;
+                Input.SetTouches(Touch(0, at(0, t), TouchPhase.Moved), Touch(1, at(1, t), TouchPhase.Moved));
+                Host.Frame();
+            }
+            Input.SetTouches(Touch(0, at(0, 1f), TouchPhase.Ended), Touch(1, at(1, 1f), TouchPhase.Ended));
+            Host.Frame();
+        }
+
+        /// <summary>A drag that starts on a UI object and ends at the target: the EventSystem's drag events and the finger together.</summary>
+        private static void IconDrag(GameObject icon, Vector2 to)
+        {
+            Vector2 from = EventSystem.ScreenPointOf(icon);
+            EventSystem.current.BeginDrag(icon);
+            Input.SetTouches(Touch(0, from, TouchPhase.Began));
+            Host.Frame();
+            int n = Frames(MoveSeconds);
+            for (int i = 1; i <= n; i++)
+            {
+                Vector2 p = Vector2.Lerp(from, to, (float)i / n);
+                EventSystem.current.Drag(p);
+                Input.SetTouches(Touch(0, p, TouchPhase.Moved));
+                Host.Frame();
+            }
+            EventSystem.current.EndDrag(to);
+            Input.SetTouches(Touch(0, to, TouchPhase.Ended));
+            Host.Frame();
         }
     }
 }

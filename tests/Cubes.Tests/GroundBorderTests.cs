@@ -1,4 +1,3 @@
-using System.Reflection;
 using Assets.Scripts;
 using DRARITEC;
 using DRARITEC.Cubes.Config;
@@ -20,7 +19,6 @@ namespace Cubes.Tests
         {
             Container.RegisterInstance(ScriptableObject.CreateInstance<Settings>());
             Container.RegisterInstance(ScriptableObject.CreateInstance<ConfigProducts>());
-            NewPurchaseInfoProvider();
             new GameObject("SceneController").AddComponent<SceneController>();
             new GameObject("PlayerProgress").AddComponent<PlayerProgress>().Init();
             var ui = new GameObject("UIController").AddComponent<UIController>();
@@ -36,12 +34,6 @@ namespace Cubes.Tests
             marker.Enabled = true;
             tapped.Click();
             Assert.NotNull(ui.GetWindow(typeof(MessageBox)));
-        }
-
-        /// <summary>The provider is a static singleton built once: build it again from this test's container.</summary>
-        private static void NewPurchaseInfoProvider()
-        {
-            typeof(PurchaseInfoProvider).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         }
     }
 }

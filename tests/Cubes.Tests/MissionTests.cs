@@ -1,0 +1,123 @@
+using System.Linq;
+using Assets.Scripts;
+using Cubes.prototype;
+using DRARITEC;
+using DRARITEC.Cubes.Game;
+using DRARITEC.Cubes.Config;
+using DRARITEC.Cubes.Missions;
+using DRARITEC.Cubes.UI;
+using DRARITEC.Cubes.Ui.Missions;
+using DRARITEC.IAP;
+using DRARITEC.MoveObject;
+using DRARITEC.Save;
+using DRARITEC.UI.Panel;
+using Cubes.Craft;
+using UniRx;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Cubes.Tests
+{
+    public class MissionTests : GameTest
+    {
+        private readonly ConfigMissions _config = Resources.Load<ConfigMissions>("Config/ConfigMissions");
+        private readonly PlayerProgress _progress;
+        private readonly MissionsController _missions;
+
+        public MissionTests()
+        {
+            Host.Scenes = new[] { "Game", "MainMenu" };
+            Container.RegisterInstance(_config);
+            Container.RegisterInstance(ScriptableObject.CreateInstance<ConfigProducts>());
+            Container.RegisterInstance(Resources.Load<CategoryDataContainer>("Config/CategoryDataContainer"));
+            Container.RegisterInstance(Resources.Load<Settings>("Config/Settings"));
+            Container.RegisterInstance<ITimeProvider>(new UtcTimeProvider());
+            new GameObject("SceneController").AddComponent<SceneController>();
+            _progress = Persistent<PlayerProgress>();
+            _progress.Init();
+            var ui = Persistent<UIController>();
+            Persistent<GlobalConfig>();
+            Persistent<CraftController>();
+            Persistent<GameSettings>();
+            Persistent<GameController>();
+            ui.OpenWindow("GameHud");
+            _missions = new GameObject("MissionsController").AddComponent<MissionsController>();
+            _missions.Init();
+        }
+
+        [Fact]
+        public void CraftingThePartTargetCompletesThePartForGood()
+        {
+            var part = _config.Missions[0].MissionParts[0];
+
+            _missions.OnCraft(Piece(part.TargetId), false).Subscribe();
+
+            Assert.True(_progress.IsMissionPartCompleted(part.Id));
+            Host.Init(null, DataPath);
+            var reloaded = new ProgressMissions();
+            reloaded.Load();
+            Assert.True(reloaded.IsMissionPartCompleted(part.Id));
+        }
+
+        [Fact]
+        public void CraftingAnotherPieceCompletesNothing()
+        {
+            _missions.OnCraft(Piece("CUB002_BLUE"), true).Subscribe();
+
+            Assert.DoesNotContain(_config.Missions.SelectMany(m => m.MissionParts), mp => _progress.IsMissionPartCompleted(mp.Id));
+        }
+
+        [Fact]
+        public void OpenMissionPartReloadsTheGameWithThePartPreset()
+        {
+            var part = _config.Missions[1].MissionParts[0];
+
+            _missions.OpenMissionPart(part);
+            Host.RunFrames(5);
+
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            Assert.True(_progress.IsLevelContainerExternal);
+            Assert.Equal(part.PresetContainer.GetDragObjects().Select(d => d.PrefabID), _progress.LevelContainer.GetDragObjects().Select(d => d.PrefabID));
+        }
+
+        [Fact]
+        public void CraftingAMissionLastPartShowsTheMissionCompletedWhenTheStripIsDone()
+        {
+            var parts = _config.Missions[0].MissionParts;
+            _progress.SetMissionPartCompleted(parts[0].Id);
+            var done = false;
+
+            _missions.OnCraft(Piece(parts[1].TargetId), false).Subscribe(_ => { }, () => done = true);
+            Host.RunSeconds(6);
+
+            Assert.True(done);
+            Assert.NotNull(Object.FindObjectOfType<ViewMissionsWindow>());
+        }
+
+        [Fact]
+        public void LeavingTheSceneReturnsToTheOwnLevel()
+        {
+            _progress.SetMission(_config.Missions[0].MissionParts[1]);
+
+            SceneManager.LoadScene("MainMenu");
+            Host.Frame();
+
+            Assert.False(_progress.IsLevelContainerExternal);
+        }
+
+        private static BaseDragObject Piece(string id)
+        {
+            var piece = new GameObject(id).AddComponent<BaseDragObject>();
+            piece.SetId(id);
+            return piece;
+        }
+
+        private static T Persistent<T>() where T : Component
+        {
+            var component = new GameObject(typeof(T).Name).AddComponent<T>();
+            Object.DontDestroyOnLoad(component.gameObject);
+            return component;
+        }
+    }
+}

@@ -1,0 +1,266 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using DarkTonic.MasterAudio;
+using DRARITEC;
+using DRARITEC.Cubes;
+using DRARITEC.Cubes.DebugConsole;
+using DRARITEC.Cubes.UI;
+using DRARITEC.Cubes.Video;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.Video;
+using Xunit;
+
+namespace Cubes.Tests
+{
+    /// <summary>Scene changes through the game's own loaders; the test plays the host that fills the cutscene scenes.</summary>
+    public class ScenesTests : GameTest, IDisposable
+    {
+        private static readonly string[] Scenes = { "Permission", "Video", "Start", "MainMenu", "Game", "GameAr", "Intro", "Outro" };
+
+        private readonly List<string> _loaded = new List<string>();
+        private readonly List<string> _alerts = new List<string>();
+
+        public ScenesTests()
+        {
+            Host.Scenes = Scenes;
+            SceneManager.sceneLoaded += OnSceneLoaded;
+            Application.logMessageReceived += OnLog;
+        }
+
+        private static string Active => SceneManager.GetActiveScene().name;
+
+        // 3. Permission scene
+
+        [Fact]
+        public void GrantedPermissionLoadsTheNextScene()
+        {
+            UniAndroidPermission.Permitted = false;
+
+            new GameObject("PreloadPermission").AddComponent<PreloadPermission>();
+            Host.RunFrames(3);
+
+            Assert.Single(_alerts);
+            Assert.Equal("Video", Active);
+        }
+
+        [Fact]
+        public void DeniedTwiceAsksAgainThenExplainsAndGoesOn()
+        {
+            UniAndroidPermission.Permitted = false;
+            UniAndroidPermission.AllowOnRequest = false;
+
+            new GameObject("PreloadPermission").AddComponent<PreloadPermission>();
+            Host.RunFrames(6);
+
+            Assert.Equal(3, _alerts.Count);
+            Assert.Equal("Video", Active);
+            Assert.Equal(0, PlayerPrefs.GetInt("NEVER_ASK_PERMISSIONS", 0));
+        }
+
+        [Fact]
+        public void NeverAskIsRememberedAndTheNextStartAsksNothing()
+        {
+            UniAndroidPermission.Permitted = false;
+            UniAndroidPermission.AllowOnRequest = false;
+            UniAndroidPermission.NeverAskAgainOnDeny = true;
+
+            new GameObject("PreloadPermission").AddComponent<PreloadPermission>();
+            Host.RunFrames(4);
+            Assert.Equal(2, _alerts.Count);
+            Assert.Equal("Video", Active);
+
+            SceneManager.LoadScene("Permission");
+            Host.Frame();
+            new GameObject("PreloadPermission").AddComponent<PreloadPermission>();
+            Host.RunFrames(3);
+            Assert.Equal(2, _alerts.Count);
+            Assert.Equal("Video", Active);
+        }
+
+        // 2. Intro video
+
+        [Fact]
+        public void IntroVideoEndLeadsToStart()
+        {
+            var logo = new GameObject("Logo").AddComponent<CanvasGroup>();
+            var video = new GameObject("Video");
+            video.SetActive(false);
+            video.AddComponent<MediaPlayerCtrl>().Length = 1f;
+            Set(video.AddComponent<VideoFinishController>(), "_logoRoot", logo);
+            video.SetActive(true);
+
+            Host.RunSeconds(1.5f);
+            Assert.Equal("Start", Active);
+            Assert.True(logo.gameObject.activeSelf);
+            Host.RunSeconds(1f);
+            Assert.True(logo == null);
+        }
+
+        [Fact]
+        public void WrappedVideoClipCallsBackAtItsEnd()
+        {
+            var player = new GameObject("Player");
+            player.AddComponent<VideoPlayer>();
+            bool ended = false;
+
+            player.AddComponent<MediaPlayerWrapper>().PlayClip("VIDEO_LOGO", () => ended = true);
+            Host.RunFrames(2);
+
+            Assert.True(ended);
+        }
+
+        // 1. Scenes
+
+        [Fact]
+        public void SceneLoaderPassesThroughMainMenuWithTheCircleAndOpensTheHud()
+        {
+            UIController ui = StartGame();
+            GameObject circle = ui.transform.Find("Canvas/LoadingCircle").gameObject;
+
+            new SceneLoader("Game");
+            Assert.True(circle.activeSelf);
+            Host.RunFrames(4);
+
+            Assert.Equal(new[] { "MainMenu", "Game" }, _loaded);
+            Assert.False(circle.activeSelf);
+            Assert.NotNull(ui.GetWindow(typeof(GameHud)));
+        }
+
+        [Fact]
+        public void HudMainMenuButtonOpensTheMenuAndPlayComesBackToTheHud()
+        {
+            UIController ui = StartGame();
+            var hud = (GameHud)ui.OpenWindow("GameHud");
+
+            hud.ClickToMainMenu();
+            Host.RunFrames(3);
+            Assert.Equal("MainMenu", Active);
+            Window menu = ui.GetWindow(typeof(Window));
+            Assert.Equal("MainMenuWindow", menu.name);
+
+            EventSystem.current.Click(menu.transform.Find("ButtonPlay").gameObject);
+            Host.RunFrames(4);
+            Assert.Equal("Game", Active);
+            Assert.NotNull(ui.GetWindow(typeof(GameHud)));
+        }
+
+        // 2. Intro and outro
+
+        [Fact]
+        public void IntroMutesMusicEndsOnTheAnimatorAndComesBack()
+        {
+            StartGame();
+            SceneManager.LoadScene("Game");
+            Host.Frame();
+            var debug = new GameObject("DebugPanel").AddComponent<DebugPanel>();
+
+            debug.LaunchIntro();
+            Host.RunFrames(4);
+            Assert.Equal("Intro", Active);
+            Assert.True(MasterAudio.PlaylistsMuted);
+            Assert.Equal(0, PlayerPrefs.GetInt("Intro", 0));
+
+            Host.RunSeconds(11f);
+            Assert.Equal("Game", Active);
+            Assert.False(MasterAudio.PlaylistsMuted);
+            Assert.Equal(1, PlayerPrefs.GetInt("Intro", 0));
+            Assert.Contains("Compl", _log);
+        }
+
+        [Fact]
+        public void SkipIsRefusedOnTheFirstViewingOnly()
+        {
+            StartGame();
+            var intro = UnityEngine.Object.FindObjectOfType<IntroOutroController>();
+
+            intro.LaunchOutro();
+            Host.RunFrames(4);
+            ClickSkip();
+            Host.RunSeconds(4f);
+            Assert.Equal("Outro", Active);
+            Host.RunSeconds(7f);
+            Assert.Equal(1, PlayerPrefs.GetInt("Outro", 0));
+
+            intro.LaunchOutro();
+            Host.RunFrames(4);
+            Assert.Equal("Outro", Active);
+            ClickSkip();
+            Host.RunSeconds(4f);
+            Assert.NotEqual("Outro", Active);
+        }
+
+        public new void Dispose()
+        {
+            SceneManager.sceneLoaded -= OnSceneLoaded;
+            Application.logMessageReceived -= OnLog;
+            UniAndroidPermission.Permitted = true;
+            UniAndroidPermission.AllowOnRequest = true;
+            UniAndroidPermission.NeverAskAgainOnDeny = false;
+            MasterAudio.PlaylistsMuted = false;
+            typeof(AndroidAlertMain).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            base.Dispose();
+        }
+
+        private readonly List<string> _log = new List<string>();
+        private GameObject _skip;
+
+        /// <summary>What the start keeps across scenes for these jobs.</summary>
+        private static UIController StartGame()
+        {
+            Keep(new GameObject("EventSystem").AddComponent<EventSystem>());
+            Keep(new GameObject("SceneController").AddComponent<SceneController>());
+            var ui = new GameObject("UIController").AddComponent<UIController>();
+            Keep(new GameObject("IntroOutroController").AddComponent<IntroOutroController>());
+            return ui;
+        }
+
+        private static void Keep(Component c)
+        {
+            UnityEngine.Object.DontDestroyOnLoad(c.gameObject);
+        }
+
+        private void ClickSkip()
+        {
+            EventSystem.current.Click(_skip);
+        }
+
+        /// <summary>The host's part: the cutscene scenes hold an animator that reaches "Exit" after 10 s, and the skip view.</summary>
+        private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            _loaded.Add(scene.name);
+            if (scene.name != "Intro" && scene.name != "Outro")
+            {
+                return;
+            }
+            var cutscene = new GameObject("Cutscene");
+            cutscene.SetActive(false);
+            var animator = cutscene.AddComponent<Animator>();
+            animator.clips = new List<AnimatorClip> { new AnimatorClip { trigger = "", state = "Play", length = 10f, next = "Exit" } };
+            cutscene.AddComponent<EndAnimationDetector>();
+            var skip = _skip = new GameObject("Skip");
+            skip.transform.SetParent(cutscene.transform);
+            var view = cutscene.AddComponent<ViewIntroOutro>();
+            Set(view, "_button", skip.AddComponent<Button>());
+            Set(view, "_imageforeground", new GameObject("Foreground").AddComponent<Image>());
+            cutscene.SetActive(true);
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+        }
+
+        private void OnLog(string condition, string stackTrace, LogType type)
+        {
+            _log.Add(condition);
+            if (condition.StartsWith("AndroidAlert: ["))
+            {
+                _alerts.Add(condition);
+            }
+        }
+    }
+}
