@@ -109,7 +109,7 @@ namespace Cubes.Tests
         }
 
         /// <summary>Hands the purchase manager a store double that takes every payment, as Unity hands a listener its store.</summary>
-        private static void SetStorePaid()
+        internal static void SetStorePaid()
         {
             var listener = (IStoreListener)IAPManager.Instance;
             var store = new PaidStore(listener, IAPManager.Instance.GetProducts().Select(p => p.Id));

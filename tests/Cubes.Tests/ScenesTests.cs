@@ -19,14 +19,15 @@ namespace Cubes.Tests
     /// <summary>Scene changes through the game's own loaders; the test plays the host that fills the cutscene scenes.</summary>
     public class ScenesTests : GameTest, IDisposable
     {
-        private static readonly string[] Scenes = { "Permission", "Video", "Start", "MainMenu", "Game", "GameAr", "Intro", "Outro" };
-
+        private readonly string[] _scenes = Host.Scenes;
         private readonly List<string> _loaded = new List<string>();
         private readonly List<string> _alerts = new List<string>();
+        private readonly List<string> _log = new List<string>();
+        private GameObject _skip;
 
         public ScenesTests()
         {
-            Host.Scenes = Scenes;
+            Host.Scenes = Play.Program.Scenes;
             SceneManager.sceneLoaded += OnSceneLoaded;
             Application.logMessageReceived += OnLog;
         }
@@ -179,7 +180,7 @@ namespace Cubes.Tests
 
             intro.LaunchOutro();
             Host.RunFrames(4);
-            ClickSkip();
+            EventSystem.current.Click(_skip);
             Host.RunSeconds(4f);
             Assert.Equal("Outro", Active);
             Host.RunSeconds(7f);
@@ -188,7 +189,7 @@ namespace Cubes.Tests
             intro.LaunchOutro();
             Host.RunFrames(4);
             Assert.Equal("Outro", Active);
-            ClickSkip();
+            EventSystem.current.Click(_skip);
             Host.RunSeconds(4f);
             Assert.NotEqual("Outro", Active);
         }
@@ -196,6 +197,7 @@ namespace Cubes.Tests
         public new void Dispose()
         {
             SceneManager.sceneLoaded -= OnSceneLoaded;
+            Host.Scenes = _scenes;
             Application.logMessageReceived -= OnLog;
             UniAndroidPermission.Permitted = true;
             UniAndroidPermission.AllowOnRequest = true;
@@ -204,9 +206,6 @@ namespace Cubes.Tests
             typeof(AndroidAlertMain).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             base.Dispose();
         }
-
-        private readonly List<string> _log = new List<string>();
-        private GameObject _skip;
 
         /// <summary>What the start keeps across scenes for these jobs.</summary>
         private static UIController StartGame()
@@ -223,11 +222,6 @@ namespace Cubes.Tests
             UnityEngine.Object.DontDestroyOnLoad(c.gameObject);
         }
 
-        private void ClickSkip()
-        {
-            EventSystem.current.Click(_skip);
-        }
-
         /// <summary>The host's part: the cutscene scenes hold an animator that reaches "Exit" after 10 s, and the skip view.</summary>
         private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
@@ -241,10 +235,10 @@ namespace Cubes.Tests
             var animator = cutscene.AddComponent<Animator>();
             animator.clips = new List<AnimatorClip> { new AnimatorClip { trigger = "", state = "Play", length = 10f, next = "Exit" } };
             cutscene.AddComponent<EndAnimationDetector>();
-            var skip = _skip = new GameObject("Skip");
-            skip.transform.SetParent(cutscene.transform);
+            _skip = new GameObject("Skip");
+            _skip.transform.SetParent(cutscene.transform);
             var view = cutscene.AddComponent<ViewIntroOutro>();
-            Set(view, "_button", skip.AddComponent<Button>());
+            Set(view, "_button", _skip.AddComponent<Button>());
             Set(view, "_imageforeground", new GameObject("Foreground").AddComponent<Image>());
             cutscene.SetActive(true);
         }

@@ -5,7 +5,7 @@
  * built when it loads: every object of a scene is made under one inactive root, so that all of them
  * exist when the first of them wakes. An object is the prefab Prefabs/<name> when Resources has one,
  * else a blank object with the listed components. PlayerProgress is handed out initialised, so
- * progress is loaded before it is first read; "Start" loads the game, "Game" starts the missions.
+ * progress is loaded before it is first read; the scene "Start" loads the game.
  */
 using System;
 using System.Collections.Generic;
@@ -43,7 +43,6 @@ using UnityDI.SceneObjectBinding;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 namespace DRARITEC.Cubes

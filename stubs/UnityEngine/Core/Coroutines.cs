@@ -124,6 +124,17 @@ namespace UnityEngine
             Running.RemoveAll(c => c.m_Done);
         }
 
+        internal static void ResumeWaitingOn(AsyncOperation op)
+        {
+            foreach (Coroutine c in Running.ToArray())
+            {
+                if (!c.m_Done && ReferenceEquals(c.m_Wait, op))
+                {
+                    Step(c);
+                }
+            }
+        }
+
         private static bool Ready(Coroutine c, bool endOfFrame)
         {
             if (c.m_Wait is WaitForEndOfFrame)

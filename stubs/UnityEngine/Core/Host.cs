@@ -70,7 +70,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>For tests: destroys every object (scene and DontDestroyOnLoad), clears input, clock, prefs and asset caches.</summary>
+        /// <summary>For tests: destroys every object (scene and DontDestroyOnLoad), clears input, clock, prefs, asset caches and log listeners.</summary>
         public static void Reset()
         {
             Engine.Clear();
@@ -79,6 +79,7 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.Unload();
             Resources.ClearCache(true);
+            Application.ClearLogListeners();
         }
 
         /// <summary>The application quits: OnApplicationQuit to the scene's MonoBehaviours, then PlayerPrefs are saved.</summary>

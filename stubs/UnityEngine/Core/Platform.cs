@@ -87,6 +87,11 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
+        internal static void ClearLogListeners()
+        {
+            logMessageReceived = null;
+        }
+
         public static string persistentDataPath => Folder("");
 
         public static string temporaryCachePath => Folder("Cache");

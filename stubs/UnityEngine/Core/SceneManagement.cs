@@ -76,6 +76,7 @@ namespace UnityEngine.SceneManagement
                 Debug.Log("Scene loaded: " + name);
                 Engine.Raise(sceneLoaded, new Scene(name), mode);
                 op.isDone = true;
+                Coroutines.ResumeWaitingOn(op);
             }
         }
 
