@@ -409,6 +409,7 @@ namespace DG.Tweening
             {
                 _hooked = true;
                 Host.Updating += Tick;
+                Host.Resetting += Active.Clear;
             }
             Active.Add(tween);
         }

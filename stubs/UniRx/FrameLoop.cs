@@ -65,6 +65,11 @@ namespace UniRx
             }
             _hooked = true;
             Host.Updating += Tick;
+            Host.Resetting += () =>
+            {
+                Tickers.Clear();
+                Bindings.Clear();
+            };
         }
 
         private static void Tick()

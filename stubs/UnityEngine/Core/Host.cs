@@ -21,6 +21,9 @@ namespace UnityEngine
         /// <summary>Raised once a frame after every MonoBehaviour.Update, before coroutines resume and LateUpdate.</summary>
         public static event Action Updating;
 
+        /// <summary>Raised by Reset, so that the frame loop's own subscribers (tweens, timers) drop the old world's work.</summary>
+        internal static event Action Resetting;
+
         internal static string s_ResourcesPath;
 
         /// <summary>
@@ -70,7 +73,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>For tests: destroys every object (scene and DontDestroyOnLoad), clears input, clock, prefs, asset caches and log listeners.</summary>
+        /// <summary>For tests: destroys every object (scene and DontDestroyOnLoad), clears input, clock, prefs, asset caches, log listeners and the device settings, and reseeds Random.</summary>
         public static void Reset()
         {
             Engine.Clear();
@@ -79,7 +82,9 @@ namespace UnityEngine
             Input.Reset();
             PlayerPrefs.Unload();
             Resources.ClearCache(true);
-            Application.ClearLogListeners();
+            Application.Reset();
+            Random.Source = new System.Random(0);
+            Resetting?.Invoke();
         }
 
         /// <summary>The application quits: OnApplicationQuit to the scene's MonoBehaviours, then PlayerPrefs are saved.</summary>

@@ -87,9 +87,11 @@ namespace UnityEngine
 
         public static event LogCallback logMessageReceived;
 
-        internal static void ClearLogListeners()
+        internal static void Reset()
         {
             logMessageReceived = null;
+            systemLanguage = SystemLanguage.English;
+            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         }
 
         public static string persistentDataPath => Folder("");

@@ -84,6 +84,7 @@ namespace UnityEngine.SceneManagement
         {
             s_Active = null;
             s_Pending.Clear();
+            sceneLoaded = null;
         }
     }
 }

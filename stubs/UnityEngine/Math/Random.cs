@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public static class Random
     {
-        private static readonly System.Random Source = new System.Random();
+        internal static System.Random Source = new System.Random();
 
         // Integers: max is exclusive (returns min when max <= min).
         public static int Range(int min, int max)

@@ -1,0 +1,43 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using DRARITEC.Cubes;
+using DRARITEC.Cubes.UI;
+using DRARITEC.Cubes.Ui.Purchases;
+using QuaroLor;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Cubes.Tests
+{
+    /// <summary>Banners in a game run from the start, against stubs/Servers (HTTP_PROXY from .ci/run).</summary>
+    public class BannerStartTests : GameTest
+    {
+        [Fact]
+        public void ClosingAnUnboughtOfferShowsABannerAfterTheFirstSession()
+        {
+            Host.Scenes = Play.Program.Scenes;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; // Host.Reset keeps it
+            PlayerPrefs.SetInt("banners.first_run", 1);
+            ZPlayerPrefs.SetString("ProgressTutorial", "{\"_tutorialStepComplete\":[\"StepComplete\"]}");
+            new GameObject("GameStart").AddComponent<GameStart>();
+            Host.RunSeconds(6f);
+            var watch = Stopwatch.StartNew();
+            while (watch.Elapsed < TimeSpan.FromSeconds(2))
+            {
+                Host.Frame();
+                Thread.Sleep(5);
+            }
+            EventSystem.current.Click(UnityEngine.Object.FindObjectsOfType<IconController>().First(i => i.DragElementData.PrefabName == "CUB003_GREEN").gameObject);
+            Host.Frame();
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UnityUIBannerView>());
+
+            EventSystem.current.Click(UnityEngine.Object.FindObjectOfType<ViewPurchasesOffer>().transform.Find("ButtonClose").gameObject);
+            Host.RunSeconds(1f);
+
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<UnityUIBannerView>());
+        }
+    }
+}

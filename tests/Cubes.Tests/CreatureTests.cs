@@ -1,0 +1,50 @@
+using DRARITEC.Cubes.Cells;
+using DRARITEC.Cubes.Game;
+using UnityEngine;
+using Xunit;
+
+namespace Cubes.Tests
+{
+    public class CreatureTests : GameTest
+    {
+        public CreatureTests()
+        {
+            TutorialTests.StartGame();
+            Host.RunSeconds(6f);
+        }
+
+        [Fact]
+        public void CubesSleepAtNightAndWakeAtDay()
+        {
+            var game = Object.FindObjectOfType<GameController>();
+            var cube = game.CreateDragObject("CUB001_RED");
+            Host.RunFrames(2);
+            Assert.False(cube.IsSleeping);
+
+            game.CreateDragObject("EFF002_NIGHT").OnDropObject();
+            Host.RunFrames(2);
+            Assert.True(cube.IsSleeping);
+
+            game.CreateDragObject("EFF003_DAY").OnDropObject();
+            Host.RunFrames(2);
+            Assert.False(cube.IsSleeping);
+        }
+
+        [Fact]
+        public void CubesOnTheGroundTurnSadAfterTwoIdleMinutes()
+        {
+            var game = Object.FindObjectOfType<GameController>();
+            var cells = Object.FindObjectOfType<CellsContainer>();
+            var cube = game.CreateDragObject("CUB001_RED");
+            cube.SetCells(cells[cells.GetNotTerrainCellIndexAbove(new IntVector3(0, 0, 0))]);
+            game.OnCreateDragObject(cube);
+
+            var animator = cube.GetComponentInChildren<Animator>();
+
+            Host.RunSeconds(110f);
+            Assert.False(animator.GetCurrentAnimatorStateInfo(0).IsName("Sad"));
+            Host.RunSeconds(15f);
+            Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Sad"));
+        }
+    }
+}

@@ -1,0 +1,51 @@
+using System.Reflection;
+using DRARITEC.Cubes.UI;
+using DRARITEC.Cubes.UI.Dreams;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Cubes.Tests
+{
+    public class DreamTests : GameTest
+    {
+        public DreamTests()
+        {
+            TutorialTests.StartGame();
+            Host.RunSeconds(6f);
+            Object.FindObjectOfType<TutorialController>().CompleteTutorial();
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            var type = owner.GetType();
+            FieldInfo field = null;
+            while (field == null)
+            {
+                field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+                type = type.BaseType;
+            }
+            return (T)field.GetValue(owner);
+        }
+
+        [Fact]
+        public void AfterTheTimersADreamAppearsAndItsClickOpensTheRecipe()
+        {
+            Host.RunSeconds(55f);
+            Assert.Null(Object.FindObjectOfType<BaseDream>());
+
+            Host.RunSeconds(7f);
+            var dream = Object.FindObjectOfType<BaseDream>();
+            Assert.NotNull(dream);
+
+            EventSystem.current.Click(Field<Button>(dream, "_buttonDream").gameObject);
+            Host.RunFrames(2);
+
+            var view = Object.FindObjectOfType<ViewDream>();
+            Assert.Equal("UnknownObjectPopUp", view.name.Replace("(Clone)", ""));
+            Assert.NotNull(Field<Image>(view, "_imageResult").sprite);
+            Assert.True(dream == null);
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using System.Linq;
+using System.Reflection;
+using DarkTonic.MasterAudio;
+using DRARITEC.Cubes.Config;
+using DRARITEC.Cubes.Effects;
+using DRARITEC.Cubes.Environment.Effects;
+using DRARITEC.Cubes.Game;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Cubes.Tests
+{
+    public class EffectsTests : GameTest
+    {
+        public EffectsTests()
+        {
+            TutorialTests.StartGame();
+            Host.RunSeconds(6f);
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        [Fact]
+        public void DroppingNightMakesNightUntilDayIsDroppedAndTheHudButtonStopsTheEffect()
+        {
+            var switcher = Object.FindObjectOfType<DayNightSwitcher>();
+            var hud = Object.FindObjectOfType<EffectsHud>();
+            var button = Field<Button>(hud, "_buttonEffect");
+            var fill = Field<Image>(hud, "_imageFill");
+            var night = Object.FindObjectOfType<EffectsController>().GetComponentsInChildren<EffectBase>().Single(e => e.Id == "EFF002_NIGHT");
+
+            Object.FindObjectOfType<GameController>().CreateDragObject("EFF002_NIGHT").OnDropObject();
+            Host.RunSeconds(4f);
+
+            Assert.False(switcher.IsDay);
+            Assert.True(Field<GameObject>(switcher, "_moon").activeSelf);
+            Assert.False(Field<GameObject>(switcher, "_sun").activeSelf);
+            Assert.Equal(Resources.Load<ConfigEffects>("Config/ConfigEffects").ColorSkyNight.ToString(), Field<RendererColor>(switcher, "_sky").Color.ToString());
+            Assert.Equal("Night", MasterAudio.CurrentPlaylistName);
+            Assert.True(night.IsPlaying);
+            Assert.True(button.gameObject.activeSelf);
+            Assert.InRange(fill.fillAmount, 0.01f, 0.99f);
+
+            EventSystem.current.Click(button.gameObject);
+            Host.RunFrames(2);
+            Assert.False(night.IsPlaying);
+            Assert.False(button.gameObject.activeSelf);
+
+            Object.FindObjectOfType<GameController>().CreateDragObject("EFF003_DAY").OnDropObject();
+            Host.RunSeconds(4f);
+            Assert.True(switcher.IsDay);
+            Assert.True(Field<GameObject>(switcher, "_sun").activeSelf);
+            Assert.Equal("Day", MasterAudio.CurrentPlaylistName);
+        }
+    }
+}

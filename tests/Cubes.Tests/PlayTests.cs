@@ -1,0 +1,283 @@
+using System.Collections.Generic;
+using System.Linq;
+using DRARITEC.Cubes;
+using DRARITEC.Cubes.Cells;
+using DRARITEC.Cubes.Config;
+using DRARITEC.Cubes.DebugConsole;
+using DRARITEC.Cubes.Game;
+using DRARITEC.Cubes.UI;
+using DRARITEC.MoveObject;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Cubes.Tests
+{
+    /// <summary>
+    /// Play from the start: the Game scene started through GameStart on a fresh data folder, the tutorial completed as the
+    /// debug panel does, then driven with touches and EventSystem events as a player would.
+    /// </summary>
+    public class PlayTests : GameTest
+    {
+        private readonly List<string> _log = new List<string>();
+
+        public PlayTests()
+        {
+            Application.logMessageReceived += (condition, stack, type) => _log.Add(type + " " + condition);
+        }
+
+        [Fact]
+        public void IconDraggedOntoTheBoardLandsAsAPieceCountedOnItsIconAndSaved()
+        {
+            StartGame();
+            var icon = Icon("CUB001_RED");
+
+            DragIcon(icon, Cell);
+            Host.RunSeconds(5f);
+
+            Assert.Single(Pieces("CUB001_RED"));
+            Assert.Equal(1, icon.GetComponentsInChildren<UI.GameHud.CounterElement>().Count(e => !e.transform.Find("Full").gameObject.activeSelf));
+            Restart();
+            Assert.Single(Pieces("CUB001_RED"));
+            Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsTutorialComplete());
+        }
+
+        [Fact]
+        public void ElementDroppedOnItsRecipePartnerCraftsTheResultUnlocksItAndOpensThePopUp()
+        {
+            StartGame();
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(5f);
+
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(8f);
+
+            Assert.Empty(Pieces("CUB001_RED"));
+            Assert.Single(Pieces("CUB002_BLUE"));
+            Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsObjectAvailable("CUB002_BLUE"));
+            Assert.True(EventSystem.current.Click(GameObject.Find("NewObjectPopUp/ButtonClose")));
+            Host.RunSeconds(5f);
+            Restart();
+            Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsObjectAvailable("CUB002_BLUE"));
+            Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsCategoryAvailable(DRARITEC.UI.Panel.ElementTypes.Trees));
+        }
+
+        [Fact]
+        public void TapOnTheUfoOrReleaseOverTheBinDeletesTheCarriedPieceUnsaved()
+        {
+            StartGame();
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Tap(Object.FindObjectOfType<DRARITEC.Cubes.Marker.MarkerController>().transform.Find("Ufo").gameObject);
+            Host.RunSeconds(5f);
+            Assert.Empty(Pieces("CUB001_RED"));
+
+            DragIcon(Icon("CUB001_RED"), GameObject.Find("GameHud/RecycleBin"));
+            Host.RunSeconds(5f);
+            Assert.Empty(Pieces("CUB001_RED"));
+            Restart();
+            Assert.Empty(Pieces("CUB001_RED"));
+        }
+
+        [Fact]
+        public void BorderLevelGrowsTheGrassAreaAndAfterTheTutorialTheExtensionMarkerOffersThePurchase()
+        {
+            StartGame();
+            var border = Object.FindObjectOfType<GroundBorderManager>();
+
+            Assert.Equal(5, border.CurrentExpanseValue); // the debug panel's completion gives a level
+            border.IncreaseBorderLevel(1);
+            Host.RunSeconds(3f);
+            Assert.Equal(8, border.CurrentExpanseValue);
+            Assert.Equal(18 + 64 - 9, Object.FindObjectsOfType<BaseDragObject>().Count(b => b.Id == "TER001_GRASS"));
+
+            Restart(); // the marker shows again at the next start (the debug panel's completion skips the tutorial step that shows it)
+            border = Object.FindObjectOfType<GroundBorderManager>();
+            Assert.Equal(8, border.CurrentExpanseValue);
+            Tap(border.transform.Find("ExtentionMarker").gameObject);
+            Host.RunSeconds(1f);
+            Assert.NotNull(GameObject.Find("PurchaseOfferWindow"));
+        }
+
+        [Fact]
+        public void ShortTapPlaysThePieceTapAndALongPressCarriesItElsewhere()
+        {
+            StartGame();
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(5f);
+            var piece = Pieces("CUB001_RED").Single();
+            string tapSound = "MasterAudio: play " + Resources.Load<DRARITEC.Cubes.Config.ConfigSounds>("Config/ConfigSounds").OnTap;
+
+            _log.Clear();
+            Finger(Screen(Cell), Screen(Cell), 0f);
+            Host.RunSeconds(1f);
+            Assert.Contains("Log " + tapSound, _log);
+            Assert.Same(piece, Pieces("CUB001_RED").Single());
+
+            Finger(Screen(Cell), Screen(Elsewhere), 1f);
+            Host.RunSeconds(5f);
+            piece = Pieces("CUB001_RED").Single();
+            Assert.Equal(Object.FindObjectOfType<CellsContainer>().GetCellIndex(Elsewhere).X, piece.Cells[0].Index.X);
+        }
+
+        [Fact]
+        public void APairWithoutRecipeFailsAndADropOutsideTheBorderIsDeleted()
+        {
+            StartGame();
+            DragIcon(Icon("TRE001_PINE"), Cell);
+            Host.RunSeconds(5f);
+            string failSound = "MasterAudio: play " + Resources.Load<DRARITEC.Cubes.Config.ConfigSounds>("Config/ConfigSounds").OnCraftFailed;
+
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(5f);
+            Assert.Empty(Pieces("CUB001_RED"));
+            Assert.Single(Pieces("TRE001_PINE"));
+            Assert.Contains("Log " + failSound, _log);
+
+            DragIcon(Icon("CUB001_RED"), new Vector3(-6f, 0f, -6f));
+            Host.RunSeconds(5f);
+            Assert.Empty(Pieces("CUB001_RED"));
+        }
+
+        [Fact]
+        public void TerrainComesBackToTheMarkerStacksUpTheColumnSwapsKindOnIconTapAndSkinsFollowDepth()
+        {
+            StartGame();
+            Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().AddNewAvalibleElement("TER002_SAND"); // as a craft or purchase does
+            Panels.UpdateLockElements();
+            var grass = Icon("TER001_GRASS");
+            DragIcon(grass, Cell);
+            Host.RunSeconds(1f);
+            var floor = Object.FindObjectOfType<DRARITEC.Cubes.Marker.MarkerController>().transform.Find("FloorMarker0/Target1x1").gameObject;
+
+            Tap(floor);
+            Host.RunSeconds(1f);
+            Tap(floor);
+            Host.RunSeconds(1f);
+            Assert.True(EventSystem.current.Click(Icon("TER002_SAND").gameObject));
+            Host.RunSeconds(1f);
+            Tap(floor);
+            Host.RunSeconds(1f);
+
+            var top = Object.FindObjectsOfType<TerrainEntity>().Single(t => t.Id == "TER002_SAND" && t.HasCells).Cells[0].Index;
+            var column = Object.FindObjectsOfType<TerrainEntity>().Where(t => t.HasCells && t.Cells[0].Index.X == top.X && t.Cells[0].Index.Z == top.Z)
+                .OrderBy(t => t.Cells[0].Index.Y).ToArray();
+            Assert.Equal(new[] { "TER001_GRASS", "TER001_GRASS", "TER002_SAND" }, column.Skip(column.Length - 3).Select(t => t.Id));
+            Assert.True(column[0].transform.Find("Graph/Deep").gameObject.activeSelf);
+            Assert.True(column.Last().transform.Find("Graph/Default0").gameObject.activeSelf || column.Last().transform.Find("Graph/Default1").gameObject.activeSelf);
+            Assert.NotNull(Object.FindObjectOfType<DRARITEC.Cubes.Marker.MarkerController>());
+        }
+
+        [Fact]
+        public void CategoryWheelShowsLockedCategoriesAndAClickFocusesAndOpensItsPanel()
+        {
+            StartGame();
+            var progress = Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>();
+            int locked = Object.FindObjectOfType<GlobalConfig>().CategoryDatas.Count(c => !progress.IsCategoryAvailable(c.Type));
+            Assert.True(locked > 0);
+            Assert.Equal(locked, Object.FindObjectsOfType<CategoryIconViewLocked>().Length);
+
+            var trees = Object.FindObjectsOfType<CategoryIconView>().Single(v => v.Type == DRARITEC.UI.Panel.ElementTypes.Trees);
+            Assert.True(EventSystem.current.Click(trees.gameObject));
+            Host.RunSeconds(2f);
+
+            Assert.Equal(DRARITEC.UI.Panel.ElementTypes.Trees, Panels.CurrentCategory.Value);
+            Assert.True(Panels.panelsContent[DRARITEC.UI.Panel.ElementTypes.Trees].gameObject.activeSelf);
+        }
+
+        private static readonly Vector3 Cell = new Vector3(-1f, 0f, -1f);
+        private static readonly Vector3 Elsewhere = new Vector3(0f, 0f, -2f);
+
+        private static Vector2 Screen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
+
+        /// <summary>One finger down at from, moved to to over the seconds (held when they are the same), lifted.</summary>
+        private static void Finger(Vector2 from, Vector2 to, float seconds)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
+            Host.Frame();
+            int n = (int)(seconds * 30);
+            for (int i = 1; i <= n; i++)
+            {
+                Input.SetTouches(new Touch { fingerId = 0, position = Vector2.Lerp(from, to, i < n / 2 ? 0f : (i - n / 2f) / (n / 2f)), phase = TouchPhase.Moved });
+                Host.Frame();
+            }
+            Input.SetTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
+            Host.Frame();
+        }
+
+        private static BaseDragObject[] Pieces(string id)
+        {
+            return Object.FindObjectOfType<GameController>().DragObjects.Where(d => d.Id == id).ToArray();
+        }
+
+        /// <summary>The application quits (the game saves) and starts again on the same data folder.</summary>
+        private void Restart()
+        {
+            Host.Quit();
+            Host.Reset();
+            Host.Init(null, DataPath);
+            Host.Scenes = Play.Program.Scenes;
+            new GameObject("GameStart").AddComponent<GameStart>();
+            Host.RunSeconds(6f);
+        }
+
+        /// <summary>Starts the game as the start command does, on the fresh data folder, and completes the tutorial as the debug panel does.</summary>
+        private void StartGame()
+        {
+            Host.Scenes = Play.Program.Scenes;
+            new GameObject("GameStart").AddComponent<GameStart>();
+            Host.RunSeconds(6f);
+            Assert.Equal("Game", SceneManager.GetActiveScene().name);
+            var debug = Object.FindObjectOfType<DebugPanel>();
+            debug.PanelsController = Panels; // its dependency is injected before the HUD opens (reported)
+            debug.CompleteTutorial();
+            Host.RunSeconds(1f);
+        }
+
+        private static PanelsController Panels => Object.FindObjectOfType<PanelsController>();
+
+        /// <summary>The element's icon, its category's panel opened.</summary>
+        private static IconController Icon(string id)
+        {
+            var config = Object.FindObjectOfType<GlobalConfig>();
+            var data = config.GetDragElementDataByPrefabName(id);
+            Panels.OpenCategory(config.GetCategoryByDragData(data).Type);
+            Host.RunSeconds(1f);
+            return Panels.GetIconControllerByPanelElement(data);
+        }
+
+        private static void Tap(GameObject target)
+        {
+            Finger(Screen(target.transform.position), Screen(target.transform.position), 0f);
+        }
+
+        private static void DragIcon(Component icon, GameObject target)
+        {
+            DragIcon(icon, EventSystem.ScreenPointOf(target));
+        }
+
+        private static void DragIcon(Component icon, Vector3 world)
+        {
+            DragIcon(icon, (Vector2)Camera.main.WorldToScreenPoint(world));
+        }
+
+        /// <summary>A drag from the icon to the world point: the EventSystem's drag events and a finger together, as examples/Play's icon-drag.</summary>
+        private static void DragIcon(Component icon, Vector2 to)
+        {
+            Vector2 from = EventSystem.ScreenPointOf(icon.gameObject);
+            EventSystem.current.BeginDrag(icon.gameObject);
+            Input.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
+            Host.Frame();
+            for (int i = 1; i <= 15; i++)
+            {
+                Vector2 p = Vector2.Lerp(from, to, i / 15f);
+                EventSystem.current.Drag(p);
+                Input.SetTouches(new Touch { fingerId = 0, position = p, phase = TouchPhase.Moved });
+                Host.Frame();
+            }
+            EventSystem.current.EndDrag(to);
+            Input.SetTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
+            Host.Frame();
+        }
+    }
+}
