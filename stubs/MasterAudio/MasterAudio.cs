@@ -13,6 +13,12 @@ namespace DarkTonic.MasterAudio
         // Group -> game time span it plays in (a clock reset by Host.Reset ends it).
         private static readonly Dictionary<string, (float start, float end)> _playing = new Dictionary<string, (float start, float end)>();
 
+        static MasterAudio()
+        {
+            // A reset world may leave an instance made while it was cleared: the next world makes its own.
+            Host.Resetting += () => _instance = null;
+        }
+
         public static MasterAudio SafeInstance
         {
             get

@@ -18,11 +18,10 @@ namespace Cubes.Tests
         [Fact]
         public void ClosingAnUnboughtOfferShowsABannerAfterTheFirstSession()
         {
-            Host.Scenes = Play.Program.Scenes;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; // Host.Reset keeps it
             PlayerPrefs.SetInt("banners.first_run", 1);
             ZPlayerPrefs.SetString("ProgressTutorial", "{\"_tutorialStepComplete\":[\"StepComplete\"]}");
-            new GameObject("GameStart").AddComponent<GameStart>();
+            StartGame();
             Host.RunSeconds(6f);
             var watch = Stopwatch.StartNew();
             while (watch.Elapsed < TimeSpan.FromSeconds(2))

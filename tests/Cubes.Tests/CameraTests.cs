@@ -8,7 +8,7 @@ namespace Cubes.Tests
     {
         public CameraTests()
         {
-            TutorialTests.StartGame();
+            StartGame();
             Host.RunSeconds(6f);
             Object.FindObjectOfType<TutorialController>().CompleteTutorial();
             Host.RunFrames(2);

@@ -9,7 +9,7 @@ namespace Cubes.Tests
     {
         public CreatureTests()
         {
-            TutorialTests.StartGame();
+            StartGame();
             Host.RunSeconds(6f);
         }
 

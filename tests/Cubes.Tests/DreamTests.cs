@@ -12,7 +12,7 @@ namespace Cubes.Tests
     {
         public DreamTests()
         {
-            TutorialTests.StartGame();
+            StartGame();
             Host.RunSeconds(6f);
             Object.FindObjectOfType<TutorialController>().CompleteTutorial();
         }

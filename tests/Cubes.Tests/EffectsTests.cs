@@ -16,7 +16,7 @@ namespace Cubes.Tests
     {
         public EffectsTests()
         {
-            TutorialTests.StartGame();
+            StartGame();
             Host.RunSeconds(6f);
         }
 

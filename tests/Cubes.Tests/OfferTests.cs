@@ -20,10 +20,9 @@ namespace Cubes.Tests
         public OfferTests()
         {
             Application.logMessageReceived += (condition, stack, type) => _log.Add(type + " " + condition);
-            Host.Scenes = Play.Program.Scenes;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; // Host.Reset keeps it
             ZPlayerPrefs.SetString("ProgressTutorial", "{\"_tutorialStepComplete\":[\"StepComplete\"]}");
-            new GameObject("GameStart").AddComponent<GameStart>();
+            StartGame();
             Host.RunSeconds(6f);
         }
 

@@ -11,7 +11,7 @@ namespace Cubes.Tests
     {
         public ParentGateTests()
         {
-            TutorialTests.StartGame();
+            StartGame();
             Host.RunSeconds(6f);
         }
 

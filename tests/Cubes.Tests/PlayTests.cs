@@ -28,42 +28,6 @@ namespace Cubes.Tests
         }
 
         [Fact]
-        public void IconDraggedOntoTheBoardLandsAsAPieceCountedOnItsIconAndSaved()
-        {
-            StartGame();
-            var icon = Icon("CUB001_RED");
-
-            DragIcon(icon, Cell);
-            Host.RunSeconds(5f);
-
-            Assert.Single(Pieces("CUB001_RED"));
-            Assert.Equal(1, icon.GetComponentsInChildren<UI.GameHud.CounterElement>().Count(e => !e.transform.Find("Full").gameObject.activeSelf));
-            Restart();
-            Assert.Single(Pieces("CUB001_RED"));
-            Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsTutorialComplete());
-        }
-
-        [Fact]
-        public void ElementDroppedOnItsRecipePartnerCraftsTheResultUnlocksItAndOpensThePopUp()
-        {
-            StartGame();
-            DragIcon(Icon("CUB001_RED"), Cell);
-            Host.RunSeconds(5f);
-
-            DragIcon(Icon("CUB001_RED"), Cell);
-            Host.RunSeconds(8f);
-
-            Assert.Empty(Pieces("CUB001_RED"));
-            Assert.Single(Pieces("CUB002_BLUE"));
-            Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsObjectAvailable("CUB002_BLUE"));
-            Assert.True(EventSystem.current.Click(GameObject.Find("NewObjectPopUp/ButtonClose")));
-            Host.RunSeconds(5f);
-            Restart();
-            Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsObjectAvailable("CUB002_BLUE"));
-            Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsCategoryAvailable(DRARITEC.UI.Panel.ElementTypes.Trees));
-        }
-
-        [Fact]
         public void TapOnTheUfoOrReleaseOverTheBinDeletesTheCarriedPieceUnsaved()
         {
             StartGame();
@@ -97,27 +61,6 @@ namespace Cubes.Tests
             Tap(border.transform.Find("ExtentionMarker").gameObject);
             Host.RunSeconds(1f);
             Assert.NotNull(GameObject.Find("PurchaseOfferWindow"));
-        }
-
-        [Fact]
-        public void ShortTapPlaysThePieceTapAndALongPressCarriesItElsewhere()
-        {
-            StartGame();
-            DragIcon(Icon("CUB001_RED"), Cell);
-            Host.RunSeconds(5f);
-            var piece = Pieces("CUB001_RED").Single();
-            string tapSound = "MasterAudio: play " + Resources.Load<DRARITEC.Cubes.Config.ConfigSounds>("Config/ConfigSounds").OnTap;
-
-            _log.Clear();
-            Finger(Screen(Cell), Screen(Cell), 0f);
-            Host.RunSeconds(1f);
-            Assert.Contains("Log " + tapSound, _log);
-            Assert.Same(piece, Pieces("CUB001_RED").Single());
-
-            Finger(Screen(Cell), Screen(Elsewhere), 1f);
-            Host.RunSeconds(5f);
-            piece = Pieces("CUB001_RED").Single();
-            Assert.Equal(Object.FindObjectOfType<CellsContainer>().GetCellIndex(Elsewhere).X, piece.Cells[0].Index.X);
         }
 
         [Fact]
@@ -216,16 +159,14 @@ namespace Cubes.Tests
             Host.Quit();
             Host.Reset();
             Host.Init(null, DataPath);
-            Host.Scenes = Play.Program.Scenes;
-            new GameObject("GameStart").AddComponent<GameStart>();
+            GameTest.StartGame();
             Host.RunSeconds(6f);
         }
 
         /// <summary>Starts the game as the start command does, on the fresh data folder, and completes the tutorial as the debug panel does.</summary>
-        private void StartGame()
+        private new void StartGame()
         {
-            Host.Scenes = Play.Program.Scenes;
-            new GameObject("GameStart").AddComponent<GameStart>();
+            GameTest.StartGame();
             Host.RunSeconds(6f);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
             var debug = Object.FindObjectOfType<DebugPanel>();

@@ -208,7 +208,7 @@ namespace Cubes.Tests
         }
 
         /// <summary>What the start keeps across scenes for these jobs.</summary>
-        private static UIController StartGame()
+        private static new UIController StartGame()
         {
             Keep(new GameObject("EventSystem").AddComponent<EventSystem>());
             Keep(new GameObject("SceneController").AddComponent<SceneController>());

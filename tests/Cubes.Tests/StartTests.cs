@@ -17,9 +17,7 @@ namespace Cubes.Tests
             var log = new List<string>();
             LogCallback onLog = (condition, stack, type) => log.Add(type + " " + condition);
             Application.logMessageReceived += onLog;
-            Host.Scenes = Play.Program.Scenes;
-
-            new GameObject("GameStart").AddComponent<GameStart>();
+            StartGame();
             Host.RunSeconds(6f);
             Application.logMessageReceived -= onLog;
 

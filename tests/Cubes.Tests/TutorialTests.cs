@@ -16,12 +16,6 @@ namespace Cubes.Tests
             Application.logMessageReceived += (condition, stack, type) => _log.Add(type + " " + condition);
         }
 
-        internal static void StartGame()
-        {
-            Host.Scenes = Play.Program.Scenes;
-            new GameObject("GameStart").AddComponent<GameStart>();
-        }
-
         [Fact]
         public void CompletingTheTutorialSavesItUnlocksThePanelsAndIsNotStartedAgain()
         {
