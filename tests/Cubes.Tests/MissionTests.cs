@@ -69,16 +69,22 @@ namespace Cubes.Tests
         }
 
         [Fact]
-        public void OpenMissionPartReloadsTheGameWithThePartPreset()
+        public void OpeningAPartInTheRunningGameLoadsItsPresetWithOnlyItsElements()
         {
+            Host.Reset();
+            Host.Init(null, DataPath);
+            ZPlayerPrefs.SetString("ProgressTutorial", "{\"_tutorialStepComplete\":[\"StepComplete\"]}");
+            StartGame();
+            Host.RunSeconds(6f);
             var part = _config.Missions[1].MissionParts[0];
 
-            _missions.OpenMissionPart(part);
-            Host.RunFrames(5);
+            Object.FindObjectOfType<MissionsController>().OpenMissionPart(part);
+            Host.RunSeconds(6f);
 
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
-            Assert.True(_progress.IsLevelContainerExternal);
-            Assert.Equal(part.PresetContainer.GetDragObjects().Select(d => d.PrefabID), _progress.LevelContainer.GetDragObjects().Select(d => d.PrefabID));
+            Assert.Equal(part.PresetContainer.GetDragObjects().Select(d => d.PrefabID).OrderBy(id => id),
+                Object.FindObjectOfType<GameController>().DragObjects.Select(d => d.Id).OrderBy(id => id));
+            Assert.Equal(part.AvailableObjectIds, Object.FindObjectsOfType<IconController>().Select(i => i.DragElementData.PrefabName).Distinct().OrderBy(id => id));
         }
 
         [Fact]

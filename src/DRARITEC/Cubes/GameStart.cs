@@ -59,12 +59,12 @@ namespace DRARITEC.Cubes
             new[] { typeof(BannerManager), typeof(AppodealAdapter) },
             new[] { typeof(MarketController) },
             new[] { typeof(NetLogger) },
+            new[] { typeof(PlayerProgress) },
         };
 
         // What the game scenes' code expects to find.
         private static readonly Type[][] Common =
         {
-            new[] { typeof(PlayerProgress) },
             new[] { typeof(InappController) },
             new[] { typeof(PurchaseSuccessHandler) },
             new[] { typeof(StatisticCubeInfo) },
@@ -224,7 +224,7 @@ namespace DRARITEC.Cubes
             return root;
         }
 
-        // The scene's PlayerProgress, its progress loaded.
+        // The kept PlayerProgress, its progress loaded.
         private class ProgressProvider : IObjectProvider<PlayerProgress>
         {
             public PlayerProgress GetObject(Container container)
