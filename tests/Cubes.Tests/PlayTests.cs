@@ -28,6 +28,42 @@ namespace Cubes.Tests
         }
 
         [Fact]
+        public void IconDraggedOntoTheBoardLandsAsAPieceCountedOnItsIconAndSaved()
+        {
+            StartGame();
+            var icon = Icon("CUB001_RED");
+
+            DragIcon(icon, Cell);
+            Host.RunSeconds(5f);
+
+            Assert.Single(Pieces("CUB001_RED"));
+            Assert.Equal(1, icon.GetComponentsInChildren<UI.GameHud.CounterElement>().Count(e => !e.transform.Find("Full").gameObject.activeSelf));
+            Restart();
+            Assert.Single(Pieces("CUB001_RED"));
+            Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsTutorialComplete());
+        }
+
+        [Fact]
+        public void ElementDroppedOnItsRecipePartnerCraftsTheResultUnlocksItAndOpensThePopUp()
+        {
+            StartGame();
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(5f);
+
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(8f);
+
+            Assert.Empty(Pieces("CUB001_RED"));
+            Assert.Single(Pieces("CUB002_BLUE"));
+            Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsObjectAvailable("CUB002_BLUE"));
+            Assert.True(EventSystem.current.Click(GameObject.Find("NewObjectPopUp/ButtonClose")));
+            Host.RunSeconds(5f);
+            Restart();
+            Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsObjectAvailable("CUB002_BLUE"));
+            Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsCategoryAvailable(DRARITEC.UI.Panel.ElementTypes.Trees));
+        }
+
+        [Fact]
         public void TapOnTheUfoOrReleaseOverTheBinDeletesTheCarriedPieceUnsaved()
         {
             StartGame();
@@ -80,6 +116,27 @@ namespace Cubes.Tests
             DragIcon(Icon("CUB001_RED"), new Vector3(-6f, 0f, -6f));
             Host.RunSeconds(5f);
             Assert.Empty(Pieces("CUB001_RED"));
+        }
+
+        [Fact]
+        public void ShortTapPlaysThePieceTapAndALongPressCarriesItElsewhere()
+        {
+            StartGame();
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(5f);
+            var piece = Pieces("CUB001_RED").Single();
+            string tapSound = "MasterAudio: play " + Resources.Load<DRARITEC.Cubes.Config.ConfigSounds>("Config/ConfigSounds").OnTap;
+
+            _log.Clear();
+            Finger(Screen(Cell), Screen(Cell), 0f);
+            Host.RunSeconds(1f);
+            Assert.Contains("Log " + tapSound, _log);
+            Assert.Same(piece, Pieces("CUB001_RED").Single());
+
+            Finger(Screen(Cell), Screen(Elsewhere), 1f);
+            Host.RunSeconds(5f);
+            piece = Pieces("CUB001_RED").Single();
+            Assert.Equal(Object.FindObjectOfType<CellsContainer>().GetCellIndex(Elsewhere).X, piece.Cells[0].Index.X);
         }
 
         [Fact]
