@@ -3,7 +3,6 @@ using System.Linq;
 using DRARITEC.Cubes;
 using DRARITEC.Cubes.Cells;
 using DRARITEC.Cubes.Config;
-using DRARITEC.Cubes.DebugConsole;
 using DRARITEC.Cubes.Game;
 using DRARITEC.Cubes.UI;
 using DRARITEC.MoveObject;
@@ -47,6 +46,9 @@ namespace Cubes.Tests
         public void ElementDroppedOnItsRecipePartnerCraftsTheResultUnlocksItAndOpensThePopUp()
         {
             StartGame();
+            var owned = Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>();
+            foreach (var recipe in Object.FindObjectOfType<Craft.RecipiesContainer>().Recipes.Where(r => r.Result != "CUB002_BLUE"))
+                owned.AddNewAvalibleElement(recipe.Result); // the last result missing: this craft owns them all
             DragIcon(Icon("CUB001_RED"), Cell);
             Host.RunSeconds(5f);
 
@@ -54,11 +56,13 @@ namespace Cubes.Tests
             Host.RunSeconds(8f);
 
             Assert.Empty(Pieces("CUB001_RED"));
-            Assert.Single(Pieces("CUB002_BLUE"));
+            Assert.True(Pieces("CUB002_BLUE").Single().HasCells); // the marker lands the result
             Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsObjectAvailable("CUB002_BLUE"));
             Assert.True(EventSystem.current.Click(GameObject.Find("NewObjectPopUp/ButtonClose")));
             Host.RunSeconds(5f);
+            Assert.True(EventSystem.current.Click(GameObject.Find("AllObjectsPopUp/ButtonClose")));
             Restart();
+            Assert.Single(Pieces("CUB002_BLUE"));
             Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsObjectAvailable("CUB002_BLUE"));
             Assert.True(Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>().IsCategoryAvailable(DRARITEC.UI.Panel.ElementTypes.Trees));
         }
@@ -226,9 +230,9 @@ namespace Cubes.Tests
             GameTest.StartGame();
             Host.RunSeconds(6f);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
-            var debug = Object.FindObjectOfType<DebugPanel>();
-            debug.PanelsController = Panels; // its dependency is injected before the HUD opens (reported)
-            debug.CompleteTutorial();
+            Assert.True(EventSystem.current.Click(GameObject.Find("GameHud/DebugPanel/ButtonShow")));
+            Assert.True(EventSystem.current.Click(GameObject.Find("DebugPanel/Panel/ButtonCompleteTutorial")));
+            Assert.True(EventSystem.current.Click(GameObject.Find("GameHud/DebugPanel/ButtonShow")));
             Host.RunSeconds(1f);
         }
 

@@ -101,8 +101,6 @@ namespace DRARITEC.Cubes
             new[] { typeof(FaceCameraController) },
             new[] { typeof(InGameActivityDetector) },
             new[] { typeof(MenuPanel) },
-            new[] { typeof(DebugPanel) },
-            new[] { typeof(PresetsPanel) },
         };
 
         private static readonly Type[][] Ar =

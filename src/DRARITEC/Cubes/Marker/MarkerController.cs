@@ -517,6 +517,7 @@ namespace DRARITEC.Cubes.Marker
             dragObject.transform.localPosition = Vector3.zero;
             _iconToGame = false;
             MoveAfterCraft();
+            StartTimer();
         }
 
         private void OnApplicationFocus(bool hasFocus)
