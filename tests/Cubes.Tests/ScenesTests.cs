@@ -16,14 +16,13 @@ using Xunit;
 
 namespace Cubes.Tests
 {
-    /// <summary>Scene changes through the game's own loaders; the test plays the host that fills the cutscene scenes.</summary>
+    /// <summary>Scene changes through the game's own loaders; the cutscene scenes as the start builds them.</summary>
     public class ScenesTests : GameTest, IDisposable
     {
         private readonly string[] _scenes = Host.Scenes;
         private readonly List<string> _loaded = new List<string>();
         private readonly List<string> _alerts = new List<string>();
         private readonly List<string> _log = new List<string>();
-        private GameObject _skip;
 
         public ScenesTests()
         {
@@ -152,14 +151,12 @@ namespace Cubes.Tests
         // 2. Intro and outro
 
         [Fact]
-        public void IntroMutesMusicEndsOnTheAnimatorAndComesBack()
+        public void IntroFromTheDebugPanelMutesMusicEndsOnTheAnimatorAndComesBack()
         {
-            StartGame();
-            SceneManager.LoadScene("Game");
-            Host.Frame();
-            var debug = new GameObject("DebugPanel").AddComponent<DebugPanel>();
+            GameTest.StartGame();
+            Host.RunSeconds(6f);
 
-            debug.LaunchIntro();
+            DebugButton("ButtonLaunchIntro");
             Host.RunFrames(4);
             Assert.Equal("Intro", Active);
             Assert.True(MasterAudio.PlaylistsMuted);
@@ -175,23 +172,29 @@ namespace Cubes.Tests
         [Fact]
         public void SkipIsRefusedOnTheFirstViewingOnly()
         {
-            StartGame();
-            var intro = UnityEngine.Object.FindObjectOfType<IntroOutroController>();
+            GameTest.StartGame();
+            Host.RunSeconds(6f);
 
-            intro.LaunchOutro();
+            DebugButton("ButtonLaunchOutro");
             Host.RunFrames(4);
-            EventSystem.current.Click(_skip);
+            EventSystem.current.Click(GameObject.Find("ViewIntroOutro/Skip"));
             Host.RunSeconds(4f);
             Assert.Equal("Outro", Active);
             Host.RunSeconds(7f);
             Assert.Equal(1, PlayerPrefs.GetInt("Outro", 0));
 
-            intro.LaunchOutro();
+            DebugButton("ButtonLaunchOutro");
             Host.RunFrames(4);
             Assert.Equal("Outro", Active);
-            EventSystem.current.Click(_skip);
+            EventSystem.current.Click(GameObject.Find("ViewIntroOutro/Skip"));
             Host.RunSeconds(4f);
             Assert.NotEqual("Outro", Active);
+        }
+
+        private static void DebugButton(string name)
+        {
+            EventSystem.current.Click(GameObject.Find("GameHud/DebugPanel/ButtonShow"));
+            Assert.True(EventSystem.current.Click(GameObject.Find("DebugPanel/Panel/" + name)));
         }
 
         public new void Dispose()
@@ -222,25 +225,9 @@ namespace Cubes.Tests
             UnityEngine.Object.DontDestroyOnLoad(c.gameObject);
         }
 
-        /// <summary>The host's part: the cutscene scenes hold an animator that reaches "Exit" after 10 s, and the skip view.</summary>
         private void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
             _loaded.Add(scene.name);
-            if (scene.name != "Intro" && scene.name != "Outro")
-            {
-                return;
-            }
-            var cutscene = new GameObject("Cutscene");
-            cutscene.SetActive(false);
-            var animator = cutscene.AddComponent<Animator>();
-            animator.clips = new List<AnimatorClip> { new AnimatorClip { trigger = "", state = "Play", length = 10f, next = "Exit" } };
-            cutscene.AddComponent<EndAnimationDetector>();
-            _skip = new GameObject("Skip");
-            _skip.transform.SetParent(cutscene.transform);
-            var view = cutscene.AddComponent<ViewIntroOutro>();
-            Set(view, "_button", _skip.AddComponent<Button>());
-            Set(view, "_imageforeground", new GameObject("Foreground").AddComponent<Image>());
-            cutscene.SetActive(true);
         }
 
         private static void Set(object target, string field, object value)
