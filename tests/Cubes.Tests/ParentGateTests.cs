@@ -1,8 +1,8 @@
+using System.IO;
 using System.Reflection;
 using DRARITEC.Cubes.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Cubes.Tests
@@ -18,9 +18,7 @@ namespace Cubes.Tests
         // The settings button of the side menu opens the gate; returns the gate's shape buttons, the asked one first.
         private static (GameObject right, GameObject wrong) OpenGateFromMenu()
         {
-            var menu = Object.FindObjectOfType<MenuPanel>();
-            var settings = (Button)typeof(MenuPanel).GetField("_settingsButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu);
-            EventSystem.current.Click(settings.gameObject);
+            EventSystem.current.Click(GameObject.Find("MenuPanel/Root/ButtonSettings"));
             var gate = Object.FindObjectOfType<ParentControlWindow>();
             var question = (string)typeof(ParentControlWindow).GetField("_question", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gate);
             var other = ((int.Parse(question) + 1) % 3).ToString();
@@ -59,6 +57,24 @@ namespace Cubes.Tests
 
             Assert.Null(Object.FindObjectOfType<ParentControlWindow>());
             Assert.Null(Object.FindObjectOfType<SettingsWindow>());
+        }
+
+        [Fact]
+        public void SideMenuSlidesOutAndItsScreenshotAndPhotoButtonsSaveTheScreen()
+        {
+            var root = (RectTransform)GameObject.Find("MenuPanel/Root").transform;
+            Assert.False(GameObject.Find("MenuPanel/Root/ButtonMissions")); // before the tutorial's end
+            Assert.False(GameObject.Find("MenuPanel/Root/ButtonAr")); // ARHelper: no AR
+
+            EventSystem.current.Click(GameObject.Find("MenuPanel/ButtonMenu"));
+            Host.RunSeconds(0.5f);
+            Assert.True(root.anchoredPosition.x < 680f);
+            EventSystem.current.Click(GameObject.Find("MenuPanel/Root/ButtonScreenshot"));
+            EventSystem.current.Click(GameObject.Find("MenuPanel/Root/ButtonPhoto"));
+            Host.RunFrames(3);
+
+            Assert.Single(Directory.GetFiles(DataPath, "ScreenShot *.png"));
+            Assert.Single(Directory.GetFiles(Path.Combine(DataPath, "Gallery"), "*.png", SearchOption.AllDirectories));
         }
     }
 }
