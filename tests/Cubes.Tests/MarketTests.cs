@@ -4,9 +4,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using DRARITEC.Market;
 using UnityEngine;
-using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using Object = UnityEngine.Object;
 using Xunit;
 
 namespace Cubes.Tests
@@ -33,7 +33,7 @@ namespace Cubes.Tests
             Assert.True(File.Exists(Path.Combine(Cache, "android_files.json")));
             Assert.Empty(Directory.GetFiles(Cache, "*.downloading"));
 
-            button.Click();
+            Assert.True(EventSystem.current.Click(button.gameObject));
             var view = GameObject.Find("WebView").GetComponent<UniWebView>();
             Assert.Equal(new Uri(Path.Combine(Cache, "index.html")).AbsoluteUri, view.url);
         }
@@ -85,13 +85,12 @@ namespace Cubes.Tests
             base.Dispose();
         }
 
-        /// <summary>The market and its test button, as in the scene; runs until the button is green.</summary>
+        /// <summary>The game from the start, run until the market's test button is green.</summary>
         private static ButtonTestMarket StartMarket()
         {
-            var market = new GameObject("MarketController").AddComponent<MarketController>();
-            var button = new GameObject("ButtonTestMarket").AddComponent<ButtonTestMarket>();
-            button.Button = button.gameObject.AddComponent<Image>();
-            button.MarketController = market;
+            StartGame();
+            Host.RunSeconds(6f);
+            var button = Object.FindObjectOfType<ButtonTestMarket>();
 
             var watch = Stopwatch.StartNew();
             while (button.Button.color != Color.green)
