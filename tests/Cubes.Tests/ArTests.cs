@@ -1,36 +1,31 @@
 using Assets.Scripts.Ar;
-using DRARITEC;
-using DRARITEC.Cubes.UI;
 using UnityEngine.EventSystems;
 using UnityEngine;
 using Xunit;
 
 namespace Cubes.Tests
 {
-    /// <summary>AR placement on the device path: IosPlaneManager with the ARKit stand-in (a plane at y = 0).</summary>
+    /// <summary>AR from a game run from the start, on the device path: IosPlaneManager with the ARKit stand-in (a plane at y = 0).</summary>
     public class ArTests : GameTest
     {
         [Fact]
-        public void FocusSquareSettlesOnTheDetectedPlaneAndShowsTheStartButton()
+        public void FromTheGameTheArSceneFocusesOnThePlaneStartsTheBoardThereAndReturnGoesBack()
         {
-            var camera = new GameObject("Main Camera").AddComponent<Camera>();
-            camera.transform.position = new Vector3(1f, 2f, -1f);
-            camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-            Container.RegisterInstance<IPlaneManager>(new GameObject("PlaneManager").AddComponent<IosPlaneManager>());
-            new GameObject("EventSystem").AddComponent<EventSystem>();
-            new GameObject("UIController").AddComponent<UIController>();
-            new GameObject("CameraGroup").AddComponent<CameraGroup>();
-            new GameObject("MainGroup").AddComponent<MainGroup>();
-            var square = new GameObject("FocusSquare").AddComponent<ARFocusSquare>();
-            new GameObject("ArSceneManager").AddComponent<ArSceneManager>();
+            ZPlayerPrefs.SetString("ProgressTutorial", "{\"_tutorialStepComplete\":[\"StepComplete\"]}");
+            StartGame();
+            Host.RunSeconds(6f);
 
-            Host.Frame();
-            GameObject start = GameObject.Find("UIController/Canvas/Windows/ArWindow/ButtonStart");
-            Assert.Null(start);
+            new DRARITEC.Cubes.DebugConsole.SceneLoader("GameAr", false, null); // as the side menu's AR button does
             Host.RunSeconds(3f);
+            Assert.Equal("GameAr", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.True(EventSystem.current.Click(GameObject.Find("ArWindow/ButtonStart"))); // shown once the focus square is on a plane
+            Host.RunSeconds(2f);
 
-            Assert.True((square.transform.position - new Vector3(1f, 0f, -1f)).sqrMagnitude < 0.01f);
-            Assert.NotNull(GameObject.Find("UIController/Canvas/Windows/ArWindow/ButtonStart"));
+            Assert.NotNull(Object.FindObjectOfType<MainGroup>().transform.parent.GetComponent<ARPlane>());
+            Assert.NotEmpty(Object.FindObjectOfType<DRARITEC.Cubes.Game.GameController>().DragObjects);
+            Assert.True(EventSystem.current.Click(GameObject.Find("ArWindow/ButtonReturn")));
+            Host.RunSeconds(2f);
+            Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
     }
 }
