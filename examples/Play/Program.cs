@@ -2,7 +2,7 @@
 // folder and a data folder, sets the build scene list, puts the game's start component (GameStart) on
 // a new GameObject, as Unity finds it in the first scene, and runs frames, reading one command a line
 // from standard input and printing the game's log:
-//   wait S               run frames for S seconds of game time
+//   wait S               run frames for S seconds, in real time
 //   tap T                a finger down and up on the screen point where target T is seen
 //   hold T S             a finger held there for S seconds
 //   drag T1 T2 [S]       a finger from T1 to T2 over S seconds (default 0.5)
@@ -66,7 +66,12 @@ namespace Play
             switch (a[0])
             {
                 case "wait":
-                    Host.RunSeconds(Number(a[1]));
+                    // In real time, as Unity runs: downloads and servers answer meanwhile.
+                    for (int i = Frames(Number(a[1])); i > 0; i--)
+                    {
+                        Host.Frame();
+                        System.Threading.Thread.Sleep((int)(Host.FrameStep * 1000));
+                    }
                     break;
                 case "tap":
                     Finger(Point(a[1]), Point(a[1]), 0f);
