@@ -16,7 +16,7 @@ namespace Cubes.Tests
     public class BannerStartTests : GameTest
     {
         [Fact]
-        public void ClosingAnUnboughtOfferShowsABannerAfterTheFirstSession()
+        public void ClosingAnUnboughtOfferShowsABannerAfterTheFirstSessionThenTheVideoAd()
         {
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; // Host.Reset keeps it
             PlayerPrefs.SetInt("banners.first_run", 1);
@@ -37,6 +37,17 @@ namespace Cubes.Tests
             Host.RunSeconds(1f);
 
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<UnityUIBannerView>());
+
+            // Inside the banner interval the next closed offer gets the video ad instead.
+            var log = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (condition, stack, type) => log.Add(condition);
+            EventSystem.current.Click(UnityEngine.Object.FindObjectOfType<UnityUIBannerView>().transform.Find("Close").gameObject);
+            EventSystem.current.Click(UnityEngine.Object.FindObjectsOfType<IconController>().First(i => i.DragElementData.PrefabName == "CUB003_GREEN").gameObject);
+            Host.Frame();
+            EventSystem.current.Click(UnityEngine.Object.FindObjectOfType<ViewPurchasesOffer>().transform.Find("ButtonClose").gameObject);
+            Host.RunSeconds(1f);
+            Assert.Contains("Appodeal: show ad type 128", log);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UnityUIBannerView>());
         }
     }
 }
