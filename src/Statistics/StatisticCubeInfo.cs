@@ -61,6 +61,9 @@ namespace Statistics
             
             InitCubeStats();
             
+            // The progress is initialised for the scene's first readers, before this Start.
+            if (PlayerProgress.IsInited)
+                CheckPacksComplete();
             PlayerProgress.OnInit += CheckPacksComplete;
 
             

@@ -170,6 +170,7 @@ namespace Cubes.Tests
             Assert.True(column[0].transform.Find("Graph/Deep").gameObject.activeSelf);
             Assert.True(column.Last().transform.Find("Graph/Default0").gameObject.activeSelf || column.Last().transform.Find("Graph/Default1").gameObject.activeSelf);
             Assert.NotNull(Object.FindObjectOfType<DRARITEC.Cubes.Marker.MarkerController>());
+            Assert.Contains("Log AppMetrica: event Tile {\"used_sand\": 1}", _log);
         }
 
         [Fact]

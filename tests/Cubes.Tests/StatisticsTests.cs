@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Cubes.Tests
+{
+    public class StatisticsTests : GameTest
+    {
+        private readonly List<string> _log = new List<string>();
+
+        [Fact]
+        public void AFreePackOwnedWholeIsReportedAtTheNextStartOnce()
+        {
+            StartGame();
+            Host.RunSeconds(6f);
+            foreach (var button in new[] { "GameHud/DebugPanel/ButtonShow", "DebugPanel/Panel/ButtonCompleteTutorial", "DebugPanel/Panel/ButtonUnlockAll" })
+                Assert.True(EventSystem.current.Click(GameObject.Find(button)));
+
+            Restart();
+            Assert.Single(_log, "AppMetrica: event Combination {\"All\": \"first\"}");
+            Restart();
+            Assert.DoesNotContain("AppMetrica: event Combination {\"All\": \"first\"}", _log);
+        }
+
+        private void Restart()
+        {
+            Host.Quit();
+            Host.Reset();
+            Host.Init(null, DataPath);
+            _log.Clear();
+            Application.logMessageReceived += (condition, stack, type) => _log.Add(condition);
+            StartGame();
+            Host.RunSeconds(6f);
+        }
+    }
+}
