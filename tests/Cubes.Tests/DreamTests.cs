@@ -46,6 +46,10 @@ namespace Cubes.Tests
             Assert.Equal("UnknownObjectPopUp", view.name.Replace("(Clone)", ""));
             Assert.NotNull(Field<Image>(view, "_imageResult").sprite);
             Assert.True(dream == null);
+
+            EventSystem.current.Click(Field<Button>(view, "_buttonComponent1").gameObject);
+            Host.RunSeconds(2);
+            Assert.Equal(DRARITEC.UI.Panel.ElementTypes.Cubes, Object.FindObjectOfType<PanelsController>().CurrentCategory.Value); // an owned cube: the panel scrolls to it
         }
     }
 }
