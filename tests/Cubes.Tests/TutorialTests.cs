@@ -1,9 +1,17 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using DRARITEC.Cubes;
+using DRARITEC.Cubes.Cells;
+using DRARITEC.Cubes.Config;
+using DRARITEC.Cubes.Game;
 using DRARITEC.Cubes.UI;
 using DRARITEC.Save;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Cubes.Tests
 {
@@ -41,6 +49,159 @@ namespace Cubes.Tests
             Assert.True(Object.FindObjectOfType<TutorialController>().IsTutorialComplete);
             Assert.DoesNotContain("Log \t Tutorial Start", _log);
             Assert.False(Object.FindObjectOfType<CategoryScrollControll>().IsLock);
+        }
+
+        /// <summary>
+        /// The whole shipped script played as a player follows its hints: each step kind gets the touch, drag or click
+        /// that its hint asks for, at the target the step chose.
+        /// </summary>
+        [Fact]
+        public void PlayingEveryStepAsItsHintAsksCompletesTheTutorial()
+        {
+            StartGame();
+            Host.RunSeconds(6f);
+            var tutorial = Object.FindObjectOfType<TutorialController>();
+            var cells = Object.FindObjectOfType<CellsContainer>();
+            Vector2 CellPoint(object step) => Camera.main.WorldToScreenPoint(cells.GetCellPosition(Field<IntVector3>(step, "_targetIndex")));
+
+            for (object step = Field<object>(tutorial, "_currentStep"), last = null; step != last && !tutorial.IsTutorialComplete; last = step, step = Field<object>(tutorial, "_currentStep"))
+            {
+                foreach (var window in Object.FindObjectsOfType<Window>().Where(w => w.name != "GameHud" && w.name != "TutorialWindow"))
+                {
+                    EventSystem.current.Click((window.transform.Find("ButtonClose") ?? window.transform.Find("ButtonOk")).gameObject);
+                    Host.RunSeconds(1f);
+                }
+                switch (step)
+                {
+                    case PullStep _:
+                        DragIcon(Field<Component>(step, "_icon"), CellPoint(step));
+                        break;
+                    case WaitForClickStep _:
+                        Tap(Camera.main.WorldToScreenPoint(Field<TutorialLocatorBase>(step, "_locator").LocationTransform.position));
+                        break;
+                    case MarkerSwipeStep _:
+                        Finger(Camera.main.WorldToScreenPoint(Field<Component>(step, "_marker").transform.position), CellPoint(step), 0f);
+                        break;
+                    case WaitForCellsFilledStep _:
+                        var free = Enumerable.Range(0, 9).Select(i => cells.GetNotTerrainCellAbove(cells[new IntVector3(i / 3, 0, i % 3)])).First(c => c.IsFree);
+                        DragIcon(Icon("CUB001_RED"), Camera.main.WorldToScreenPoint(cells.GetCellPosition(free.Index)));
+                        break;
+                    case DeleteObjectTutorialStep _:
+                        Vector2 piece = Camera.main.WorldToScreenPoint(Field<Component>(step, "_deleteObject").transform.position);
+                        Finger(piece, EventSystem.ScreenPointOf(GameObject.Find("GameHud/RecycleBin")), 1f);
+                        break;
+                    case SetTerrainStep _:
+                        DragIcon(Icon("TER001_GRASS"), CellPoint(step));
+                        Host.RunSeconds(1f);
+                        for (int i = 0; i < 3; i++)
+                            Tap(CellPoint(step));
+                        Tap(Camera.main.WorldToScreenPoint(Field<Component>(step, "_marker").transform.Find("Ufo").position));
+                        break;
+                    case StepTutorialCameraScale _:
+                        for (var i = 0; i <= 15; i++)
+                        {
+                            var phase = i == 0 ? TouchPhase.Began : i == 15 ? TouchPhase.Ended : TouchPhase.Moved;
+                            var offset = new Vector2(100f + 15f * i, 0f);
+                            Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(640, 360) + offset, phase = phase }, new Touch { fingerId = 1, position = new Vector2(640, 360) - offset, phase = phase });
+                            Host.Frame();
+                        }
+                        Input.SetTouches();
+                        break;
+                    case StepTutorialCameraRotate _:
+                        var joystick = GameObject.Find("GameHud/Joystick");
+                        Vector2 centre = EventSystem.ScreenPointOf(joystick);
+                        EventSystem.current.BeginDrag(joystick);
+                        for (var i = 1; i <= 10; i++)
+                        {
+                            EventSystem.current.Drag(centre + new Vector2(5f * i, 0f));
+                            Host.Frame();
+                        }
+                        EventSystem.current.EndDrag(centre + new Vector2(50f, 0f));
+                        break;
+                    case StepTutorialClickJoystick _:
+                        EventSystem.current.Click(GameObject.Find("GameHud/Joystick"));
+                        break;
+                    case WaitForDragStep _:
+                        Vector2 blue = Camera.main.WorldToScreenPoint(Object.FindObjectOfType<GameController>().DragObjects.First(d => d.Id == "CUB002_BLUE").transform.position);
+                        Finger(blue, blue + new Vector2(60f, 0f), 1f);
+                        break;
+                }
+                Host.RunSeconds(4f);
+            }
+
+            Assert.True(tutorial.IsTutorialComplete, string.Join("\n", _log.Where(l => l.Contains("step") || l.StartsWith("Error") || l.StartsWith("Exc")).TakeLast(6)));
+            Assert.Contains("Log \t Complete step 29:WaitForDrag", _log);
+            Assert.DoesNotContain(_log, line => line.StartsWith("Exception") || line.Contains("Tutorial error"));
+            Assert.True(Object.FindObjectOfType<PlayerProgress>().IsTutorialComplete());
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            for (var type = owner.GetType(); type != null; type = type.BaseType)
+            {
+                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
+                if (field != null)
+                    return (T)field.GetValue(owner);
+            }
+            throw new MissingFieldException(name);
+        }
+
+        private static IconController Icon(string id)
+        {
+            var config = Object.FindObjectOfType<GlobalConfig>();
+            return Object.FindObjectOfType<PanelsController>().GetIconControllerByPanelElement(config.GetDragElementDataByPrefabName(id));
+        }
+
+        private static void Tap(Vector2 point)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, position = point, phase = TouchPhase.Began });
+            Host.Frame();
+            Input.SetTouches(new Touch { fingerId = 0, position = point, phase = TouchPhase.Ended });
+            Host.Frame();
+            Input.SetTouches();
+            Host.RunSeconds(1f);
+        }
+
+        /// <summary>One finger down at from, held for the seconds, moved to to, lifted.</summary>
+        private static void Finger(Vector2 from, Vector2 to, float hold)
+        {
+            Input.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
+            Host.Frame();
+            for (var i = 0; i < hold * 30; i++)
+            {
+                Input.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Stationary });
+                Host.Frame();
+            }
+            for (var i = 1; i <= 15; i++)
+            {
+                Input.SetTouches(new Touch { fingerId = 0, position = Vector2.Lerp(from, to, i / 15f), phase = TouchPhase.Moved });
+                Host.Frame();
+            }
+            Input.SetTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
+            Host.Frame();
+            Input.SetTouches();
+            Host.Frame();
+        }
+
+        /// <summary>A drag from the icon: the EventSystem's drag events and a finger together, as examples/Play's icon-drag.</summary>
+        private static void DragIcon(Component icon, Vector2 to)
+        {
+            Vector2 from = EventSystem.ScreenPointOf(icon.gameObject);
+            EventSystem.current.BeginDrag(icon.gameObject);
+            Input.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
+            Host.Frame();
+            for (int i = 1; i <= 15; i++)
+            {
+                Vector2 p = Vector2.Lerp(from, to, i / 15f);
+                EventSystem.current.Drag(p);
+                Input.SetTouches(new Touch { fingerId = 0, position = p, phase = TouchPhase.Moved });
+                Host.Frame();
+            }
+            EventSystem.current.EndDrag(to);
+            Input.SetTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
+            Host.Frame();
+            Input.SetTouches();
+            Host.Frame();
         }
     }
 }

@@ -602,9 +602,10 @@ namespace DRARITEC.Cubes.InputControl
 
         public void SetBlockAfterCraft(bool block)
         {
+            // Unblocked, the marker's piece (the craft's result) is handled as after a release.
             State = block
                 ? InputStates.Blocked
-                : InputStates.Idle;
+                : DragController.HasDrag ? InputStates.DraggingObjectsTimer : InputStates.Idle;
         }
 
         private static bool IsUiTouch(Vector2 screenPosition)
