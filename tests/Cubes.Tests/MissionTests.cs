@@ -93,12 +93,15 @@ namespace Cubes.Tests
             var parts = _config.Missions[0].MissionParts;
             _progress.SetMissionPartCompleted(parts[0].Id);
             var done = false;
+            var log = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (condition, stack, type) => log.Add(condition);
 
             _missions.OnCraft(Piece(parts[1].TargetId), false).Subscribe(_ => { }, () => done = true);
             Host.RunSeconds(6);
 
             Assert.True(done);
             Assert.NotNull(Object.FindObjectOfType<ViewMissionsWindow>());
+            Assert.Contains("AppMetrica: event Mission {\"Done\": \"1\"}", log);
         }
 
         [Fact]
