@@ -174,7 +174,7 @@ namespace Cubes.Tests
         }
 
         [Fact]
-        public void CategoryWheelShowsLockedCategoriesAndAClickFocusesAndOpensItsPanel()
+        public void CategoryWheelShowsLockedCategoriesSnapsAfterADragAndAClickFocusesAndOpensItsPanel()
         {
             StartGame();
             var progress = Object.FindObjectOfType<DRARITEC.Save.PlayerProgress>();
@@ -182,12 +182,24 @@ namespace Cubes.Tests
             Assert.True(locked > 0);
             Assert.Equal(locked, Object.FindObjectsOfType<CategoryIconViewLocked>().Length);
 
-            var trees = Object.FindObjectsOfType<CategoryIconView>().Single(v => v.Type == DRARITEC.UI.Panel.ElementTypes.Trees);
-            Assert.True(EventSystem.current.Click(trees.gameObject));
+            var wheel = GameObject.Find("GameHud/CategoryScroll");
+            Vector2 start = EventSystem.ScreenPointOf(wheel);
+            EventSystem.current.BeginDrag(wheel);
+            for (int i = 1; i <= 10; i++)
+            {
+                EventSystem.current.Drag(start + new Vector2(0f, 6f * i)); // one icon up
+                Host.Frame();
+            }
+            EventSystem.current.EndDrag(start + new Vector2(0f, 60f));
+            Host.RunSeconds(3f);
+            Assert.Equal(DRARITEC.UI.Panel.ElementTypes.Trees, Panels.CurrentCategory.Value); // snapped onto the next category
+
+            var cubes = Object.FindObjectsOfType<CategoryIconView>().Single(v => v.Type == DRARITEC.UI.Panel.ElementTypes.Cubes);
+            Assert.True(EventSystem.current.Click(cubes.gameObject));
             Host.RunSeconds(2f);
 
-            Assert.Equal(DRARITEC.UI.Panel.ElementTypes.Trees, Panels.CurrentCategory.Value);
-            Assert.True(Panels.panelsContent[DRARITEC.UI.Panel.ElementTypes.Trees].gameObject.activeSelf);
+            Assert.Equal(DRARITEC.UI.Panel.ElementTypes.Cubes, Panels.CurrentCategory.Value);
+            Assert.True(Panels.panelsContent[DRARITEC.UI.Panel.ElementTypes.Cubes].gameObject.activeSelf);
         }
 
         private static readonly Vector3 Cell = new Vector3(-1f, 0f, -1f);
