@@ -27,7 +27,7 @@ namespace Cubes.Tests
         }
 
         [Fact]
-        public void HoldingTheAskedShapeForTwoSecondsOpensTheSettings()
+        public void HoldingTheAskedShapeForTwoSecondsOpensTheSettingsWhereTheHudCanBeMirrored()
         {
             var shapes = OpenGateFromMenu();
 
@@ -38,6 +38,10 @@ namespace Cubes.Tests
 
             Assert.NotNull(Object.FindObjectOfType<SettingsWindow>());
             Assert.Null(Object.FindObjectOfType<ParentControlWindow>());
+
+            EventSystem.current.Click(GameObject.Find("SettingsWindow/ButtonMirror"));
+            Assert.True(GameObject.Find("GameHud").transform.localScale.x < 0f);
+            Assert.Equal(1, PlayerPrefs.GetInt("IsGameHudReverted"));
         }
 
         [Fact]
