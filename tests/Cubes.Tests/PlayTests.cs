@@ -193,6 +193,7 @@ namespace Cubes.Tests
             EventSystem.current.EndDrag(start + new Vector2(0f, 60f));
             Host.RunSeconds(3f);
             Assert.Equal(DRARITEC.UI.Panel.ElementTypes.Trees, Panels.CurrentCategory.Value); // snapped onto the next category
+            Assert.Contains(_log, line => line.StartsWith("Log Android: performHapticFeedback")); // a tick as an icon passes the focus
 
             var cubes = Object.FindObjectsOfType<CategoryIconView>().Single(v => v.Type == DRARITEC.UI.Panel.ElementTypes.Cubes);
             Assert.True(EventSystem.current.Click(cubes.gameObject));

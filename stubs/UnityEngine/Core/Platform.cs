@@ -237,7 +237,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>The device's Java side: fields and calls answer default values (a Java object for AndroidJavaObject).</summary>
+    /// <summary>The device's Java side: fields and calls answer default values (a Java object for AndroidJavaObject); calls are logged.</summary>
     public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args) { }
@@ -246,7 +246,11 @@ namespace UnityEngine
 
         public T GetStatic<T>(string fieldName) => Answer<T>(fieldName);
 
-        public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName);
+        public T Call<T>(string methodName, params object[] args)
+        {
+            Debug.Log("Android: " + methodName + "(" + string.Join(", ", args) + ")");
+            return Answer<T>(methodName);
+        }
 
         private static T Answer<T>(string name)
         {
