@@ -31,7 +31,7 @@ namespace Cubes.Tests
         }
 
         [Fact]
-        public void CubesOnTheGroundTurnSadAfterTwoIdleMinutes()
+        public void CubesOnTheGroundTurnSadAfterTwoIdleMinutesAndHappyOnActivity()
         {
             var game = Object.FindObjectOfType<GameController>();
             var cells = Object.FindObjectOfType<CellsContainer>();
@@ -45,6 +45,12 @@ namespace Cubes.Tests
             Assert.False(animator.GetCurrentAnimatorStateInfo(0).IsName("Sad"));
             Host.RunSeconds(15f);
             Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Sad"));
+
+            Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(300, 620), phase = TouchPhase.Began }); // any activity
+            Host.Frame();
+            Input.SetTouches();
+            Host.Frame();
+            Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Happy"));
         }
     }
 }

@@ -87,6 +87,8 @@ namespace DRARITEC.Cubes
             new[] { typeof(GroundBorderManager) },
             new[] { typeof(GameController) },
             new[] { typeof(DragController) },
+            // Updated before the input, so a touch after two idle minutes still finds the cubes' Sad trigger set.
+            new[] { typeof(InGameActivityDetector) },
             new[] { typeof(InputController) },
             new[] { typeof(CraftController) },
             new[] { typeof(MissionsController) },
@@ -99,7 +101,6 @@ namespace DRARITEC.Cubes
             new[] { typeof(EffectsHud) },
             new[] { typeof(ReactionsController) },
             new[] { typeof(FaceCameraController) },
-            new[] { typeof(InGameActivityDetector) },
             new[] { typeof(MenuPanel) },
         };
 

@@ -56,8 +56,9 @@ namespace UnityEngine
     }
 
     // Parameters are kept. The first trigger-less clip plays on the first frame (else the state is
-    // "Idle"). SetTrigger with a described clip enters the clip's state at once; after its length
-    // the clip's events are sent and its next state is entered.
+    // "Idle"). A trigger stays set (GetBool sees it) until the animator's update after the scripts'
+    // Update, which enters the state of a described clip with that trigger; after its length the
+    // clip's events are sent and its next state is entered.
     public class Animator : Behaviour
     {
         public const string DefaultState = "Idle";
@@ -82,15 +83,7 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             Subscribe();
-            AnimatorClip clip = FindClip(c => c.trigger == name);
-            if (clip == null)
-            {
-                Triggers.Add(name);
-                return;
-            }
-            Triggers.Remove(name);
-            _started = true;
-            Play(clip);
+            Triggers.Add(name);
         }
 
         public void ResetTrigger(string name)
@@ -107,7 +100,7 @@ namespace UnityEngine
         public bool GetBool(string name)
         {
             bool v;
-            return Bools.TryGetValue(name, out v) && v;
+            return Bools.TryGetValue(name, out v) && v || Triggers.Contains(name);
         }
 
         public void SetInteger(string name, int value)
@@ -234,6 +227,14 @@ namespace UnityEngine
             }
             if (!enabled || gameObject.m_IsAsset || !gameObject.activeInHierarchy)
             {
+                return;
+            }
+            AnimatorClip triggered = FindClip(c => Triggers.Contains(c.trigger));
+            if (triggered != null)
+            {
+                Triggers.Remove(triggered.trigger);
+                _started = true;
+                Play(triggered);
                 return;
             }
             if (!_started)
