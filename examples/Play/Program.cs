@@ -5,7 +5,7 @@
 //   wait S               run frames for S seconds, in real time
 //   tap T                a finger down and up on the screen point where target T is seen
 //   hold T S             a finger held there for S seconds
-//   drag T1 T2 [S]       a finger from T1 to T2 over S seconds (default 0.5)
+//   drag T1 T2 [S] [H]   a finger held H seconds at T1 (default 0), then moved to T2 over S seconds (default 0.5)
 //   pinch D              two fingers moving apart by D pixels (negative: together)
 //   twist A              two fingers turning by A degrees around the screen centre
 //   click PATH           the EventSystem's click on the UI object at PATH
@@ -13,7 +13,8 @@
 //   key NAME             a key pressed for one frame (KeyCode name: Escape, Space, F, ...)
 //   webview MESSAGE      the web view (GameObject "WebView") receives the page message
 //   quit                 the application quits (the game saves) and the program ends
-// A target T is a GameObject path (GameObject.Find) or a world point x,y,z. Lines starting with # are skipped.
+// A target T is a GameObject path (GameObject.Find), a world point x,y,z or a screen point @x,y (pixels from the
+// bottom left). Lines starting with # are skipped.
 // Usage: dotnet run --project examples/Play [-- DATA_FOLDER] < script.txt  (else $CUBES_DATA, else a temp folder)
 using System;
 using System.Globalization;
@@ -34,6 +35,7 @@ namespace Play
         public static void Main(string[] args)
         {
             Host.Init(null, args.Length > 0 ? args[0] : null);
+            UnityEngine.Random.InitState(0); // a script plays the same each time
             Host.Scenes = Scenes;
             new GameObject("GameStart").AddComponent<GameStart>();
 
@@ -80,7 +82,7 @@ namespace Play
                     Finger(Point(a[1]), Point(a[1]), Number(a[2]));
                     break;
                 case "drag":
-                    Finger(Point(a[1]), Point(a[2]), a.Length > 3 ? Number(a[3]) : MoveSeconds);
+                    Finger(Point(a[1]), Point(a[2]), a.Length > 3 ? Number(a[3]) : MoveSeconds, a.Length > 4 ? Number(a[4]) : 0f);
                     break;
                 case "pinch":
                     TwoFingers(Number(a[1]), 0f);
@@ -125,10 +127,14 @@ namespace Play
             return go;
         }
 
-        /// <summary>The screen point where the target is seen: a UI object's centre, else the camera's projection.</summary>
+        /// <summary>The screen point where the target is seen: a UI object's centre, else the camera's projection; @x,y is the screen point itself.</summary>
         private static Vector2 Point(string target)
         {
-            string[] xyz = target.Split(',');
+            string[] xyz = target.TrimStart('@').Split(',');
+            if (target.StartsWith("@"))
+            {
+                return new Vector2(Number(xyz[0]), Number(xyz[1]));
+            }
             if (xyz.Length == 3 && float.TryParse(xyz[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _))
             {
                 return Camera.main.WorldToScreenPoint(new Vector3(Number(xyz[0]), Number(xyz[1]), Number(xyz[2])));
@@ -141,11 +147,16 @@ namespace Play
 
         private static int Frames(float seconds) => Math.Max(1, (int)Math.Ceiling(seconds / Host.FrameStep - 1e-4));
 
-        /// <summary>One finger: down at from, moved to to over the seconds (held still when from is to), lifted.</summary>
-        private static void Finger(Vector2 from, Vector2 to, float seconds)
+        /// <summary>One finger: down at from, held still for hold seconds, moved to to over the seconds (held still when from is to), lifted.</summary>
+        private static void Finger(Vector2 from, Vector2 to, float seconds, float hold = 0f)
         {
             Input.SetTouches(Touch(0, from, TouchPhase.Began));
             Host.Frame();
+            for (int i = Frames(hold); hold > 0f && i > 0; i--)
+            {
+                Input.SetTouches(Touch(0, from, TouchPhase.Stationary));
+                Host.Frame();
+            }
             int n = Frames(seconds);
             for (int i = 1; seconds > 0f && i <= n; i++)
             {

@@ -18,5 +18,10 @@ namespace UnityEngine
         }
 
         public static float value => (float)Source.NextDouble();
+
+        public static void InitState(int seed)
+        {
+            Source = new System.Random(seed);
+        }
     }
 }
