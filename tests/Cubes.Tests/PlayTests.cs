@@ -68,6 +68,42 @@ namespace Cubes.Tests
         }
 
         [Fact]
+        public void ATreeDroppedNextToACubeMakesItReactWithItsSoundAndABubbleFacingTheCamera()
+        {
+            StartGame();
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(5f);
+            var cube = (CubeEntity)Pieces("CUB001_RED").Single();
+            var sound = Resources.Load<ConfigReactions>("Config/ConfigReactions").GetReactionSound(DRARITEC.UI.Panel.ElementTypes.Trees, cube.Data.Temper);
+
+            DragIcon(Icon("TRE001_PINE"), Elsewhere);
+            Host.RunSeconds(3f);
+
+            Assert.Contains("Log MasterAudio: play " + sound, _log);
+            Assert.NotNull(cube.Bubble);
+            Assert.True(Vector3.Angle(cube.Bubble.transform.forward, Camera.main.transform.forward) < 1f);
+        }
+
+        [Fact]
+        public void ThreeCraftsOfTheSameResultBringADream()
+        {
+            StartGame();
+            foreach (var cell in new[] { Cell, Elsewhere, new Vector3(-2f, 0f, 0f) })
+            {
+                DragIcon(Icon("CUB001_RED"), cell);
+                Host.RunSeconds(5f);
+                DragIcon(Icon("CUB001_RED"), cell);
+                Host.RunSeconds(8f);
+                EventSystem.current.Click(GameObject.Find("NewObjectPopUp/ButtonClose"));
+                Host.RunSeconds(1f);
+            }
+
+            Assert.Equal(3, Pieces("CUB002_BLUE").Length);
+            string dreamShown = "Log MasterAudio: play " + Resources.Load<ConfigSounds>("Config/ConfigSounds").DreamOpened;
+            Assert.Single(_log, dreamShown); // on the third craft (the landing blue cube then clears a corner dream)
+        }
+
+        [Fact]
         public void TapOnTheUfoOrReleaseOverTheBinDeletesTheCarriedPieceUnsaved()
         {
             StartGame();
