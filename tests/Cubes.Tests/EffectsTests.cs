@@ -57,5 +57,25 @@ namespace Cubes.Tests
             Assert.True(Field<GameObject>(switcher, "_sun").activeSelf);
             Assert.Equal("Day", MasterAudio.CurrentPlaylistName);
         }
+
+        [Fact]
+        public void DroppedRainPlaysWithItsSoundMovesItsCloudAndEndsAfterItsDuration()
+        {
+            var log = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (condition, stack, type) => log.Add(condition);
+            var rain = Object.FindObjectOfType<EffectsController>().GetComponentsInChildren<EffectBase>().Single(e => e.Id == "EFF001_RAIN");
+            var entity = (DRARITEC.MoveObject.EffectEntity)Object.FindObjectOfType<GameController>().CreateDragObject("EFF001_RAIN");
+
+            entity.OnDropObject();
+            Host.RunSeconds(1f);
+            Assert.True(rain.IsPlaying);
+            Assert.Contains("MasterAudio: play " + rain.Data.SoundSettings.Single(s => s.SoundEvent == DRARITEC.Audio.SoundEvents.OnEffect).Sound, log);
+            var position = rain.transform.position;
+            Host.RunSeconds(2f);
+            Assert.NotEqual(position, rain.transform.position);
+
+            Host.RunSeconds(entity.Duration);
+            Assert.False(rain.IsPlaying);
+        }
     }
 }
