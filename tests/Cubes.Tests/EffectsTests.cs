@@ -77,5 +77,28 @@ namespace Cubes.Tests
             Host.RunSeconds(entity.Duration);
             Assert.False(rain.IsPlaying);
         }
+
+        [Fact]
+        public void TheRainbowShowsTheOneForTheBorderLevelAndTheSandstormMovesOverTheCells()
+        {
+            Object.FindObjectOfType<GroundBorderManager>().IncreaseBorderLevel(1);
+            var effects = Object.FindObjectOfType<EffectsController>().GetComponentsInChildren<EffectBase>(true);
+            var rainbow = effects.Single(e => e.Id == "EFF004_RAINBOW");
+            var sandstorm = effects.Single(e => e.Id == "EFF005_SANDSTORM");
+            var game = Object.FindObjectOfType<GameController>();
+
+            game.CreateDragObject("EFF004_RAINBOW").OnDropObject();
+            Host.RunSeconds(1f);
+            Assert.True(rainbow.IsPlaying);
+            Assert.Equal(new[] { "Level1" }, rainbow.GetComponentsInChildren<Animator>().Select(a => a.name));
+
+            game.CreateDragObject("EFF005_SANDSTORM").OnDropObject();
+            Host.RunSeconds(1f);
+            Assert.False(rainbow.IsPlaying);
+            var position = sandstorm.transform.position;
+            Host.RunSeconds(2f);
+            Assert.True(sandstorm.IsPlaying);
+            Assert.NotEqual(position, sandstorm.transform.position);
+        }
     }
 }
