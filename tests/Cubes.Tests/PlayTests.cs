@@ -104,6 +104,19 @@ namespace Cubes.Tests
         }
 
         [Fact]
+        public void ADreamOverACubeExpiresUnclicked()
+        {
+            StartGame();
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(65f);
+            var dream = Object.FindObjectOfType<DRARITEC.Cubes.UI.Dreams.DreamMap>();
+            Assert.NotNull(dream);
+
+            Host.RunSeconds(Resources.Load<ConfigDreams>("Config/ConfigDreams").DurationDreams);
+            Assert.True(dream == null);
+        }
+
+        [Fact]
         public void TapOnTheUfoOrReleaseOverTheBinDeletesTheCarriedPieceUnsaved()
         {
             StartGame();
