@@ -14,19 +14,6 @@ namespace Cubes.Tests
             Host.RunFrames(2);
         }
 
-        private static void Finger(Vector2 from, Vector2 to)
-        {
-            Input.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
-            Host.Frame();
-            for (var i = 1; i <= 15; i++)
-            {
-                Input.SetTouches(new Touch { fingerId = 0, position = Vector2.Lerp(from, to, i / 15f), phase = TouchPhase.Moved });
-                Host.Frame();
-            }
-            Input.SetTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
-            Host.RunFrames(10);
-        }
-
         [Fact]
         public void OneFingerPansTheCamera()
         {
@@ -34,6 +21,7 @@ namespace Cubes.Tests
             var before = group.position;
 
             Finger(new Vector2(300, 620), new Vector2(500, 620));
+            Host.RunFrames(10);
 
             Assert.NotEqual(before, group.position);
         }

@@ -258,7 +258,7 @@ namespace Cubes.Tests
         private static Vector2 Screen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
 
         /// <summary>One finger down at from, moved to to over the seconds (held when they are the same), lifted.</summary>
-        private static void Finger(Vector2 from, Vector2 to, float seconds)
+        private static new void Finger(Vector2 from, Vector2 to, float seconds)
         {
             Input.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
             Host.Frame();
@@ -318,31 +318,12 @@ namespace Cubes.Tests
 
         private static void DragIcon(Component icon, GameObject target)
         {
-            DragIcon(icon, EventSystem.ScreenPointOf(target));
+            GameTest.DragIcon(icon, EventSystem.ScreenPointOf(target));
         }
 
         private static void DragIcon(Component icon, Vector3 world)
         {
-            DragIcon(icon, (Vector2)Camera.main.WorldToScreenPoint(world));
-        }
-
-        /// <summary>A drag from the icon to the world point: the EventSystem's drag events and a finger together, as examples/Play's icon-drag.</summary>
-        private static void DragIcon(Component icon, Vector2 to)
-        {
-            Vector2 from = EventSystem.ScreenPointOf(icon.gameObject);
-            EventSystem.current.BeginDrag(icon.gameObject);
-            Input.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
-            Host.Frame();
-            for (int i = 1; i <= 15; i++)
-            {
-                Vector2 p = Vector2.Lerp(from, to, i / 15f);
-                EventSystem.current.Drag(p);
-                Input.SetTouches(new Touch { fingerId = 0, position = p, phase = TouchPhase.Moved });
-                Host.Frame();
-            }
-            EventSystem.current.EndDrag(to);
-            Input.SetTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
-            Host.Frame();
+            GameTest.DragIcon(icon, (Vector2)Camera.main.WorldToScreenPoint(world));
         }
     }
 }
