@@ -4,17 +4,19 @@
 // from standard input and printing the game's log:
 //   wait S               run frames for S seconds, in real time
 //   tap T                a finger down and up on the screen point where target T is seen
-//   hold T S             a finger held there for S seconds
+//   hold T S             a finger held there for S seconds (on a UI object: pressed for as long as it is held)
 //   drag T1 T2 [S] [H]   a finger held H seconds at T1 (default 0), then moved to T2 over S seconds (default 0.5)
 //   pinch D              two fingers moving apart by D pixels (negative: together)
 //   twist A              two fingers turning by A degrees around the screen centre
 //   click PATH           the EventSystem's click on the UI object at PATH
 //   icon-drag PATH T     a drag from the UI object at PATH to target T (UI drag events and a finger together)
+//   text PATH            prints the texts shown on the object at PATH and its children (what the player reads)
 //   key NAME             a key pressed for one frame (KeyCode name: Escape, Space, F, ...)
 //   webview MESSAGE      the web view (GameObject "WebView") receives the page message
 //   quit                 the application quits (the game saves) and the program ends
 // A target T is a GameObject path (GameObject.Find), a world point x,y,z or a screen point @x,y (pixels from the
-// bottom left). Lines starting with # are skipped.
+// bottom left). A path's last name may end in #N: the N-th active object of that name (Icon(Clone)#3). Lines
+// starting with # are skipped.
 // Usage: dotnet run --project examples/Play [-- DATA_FOLDER] < script.txt  (else $CUBES_DATA, else a temp folder)
 using System;
 using System.Globalization;
@@ -22,6 +24,7 @@ using System.Linq;
 using DRARITEC.Cubes;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Play
 {
@@ -79,7 +82,7 @@ namespace Play
                     Finger(Point(a[1]), Point(a[1]), 0f);
                     break;
                 case "hold":
-                    Finger(Point(a[1]), Point(a[1]), Number(a[2]));
+                    Finger(Point(a[1]), Point(a[1]), Number(a[2]), 0f, UiObject(a[1]));
                     break;
                 case "drag":
                     Finger(Point(a[1]), Point(a[2]), a.Length > 3 ? Number(a[3]) : MoveSeconds, a.Length > 4 ? Number(a[4]) : 0f);
@@ -96,6 +99,9 @@ namespace Play
                     break;
                 case "icon-drag":
                     IconDrag(Find(a[1]), Point(a[2]));
+                    break;
+                case "text":
+                    Console.WriteLine(string.Join(" | ", Find(a[1]).GetComponentsInChildren<Text>().Select(t => t.text)));
                     break;
                 case "key":
                     Input.SetKeyDown(Enum.Parse<KeyCode>(a[1], true));
@@ -119,12 +125,30 @@ namespace Play
 
         private static GameObject Find(string path)
         {
-            GameObject go = GameObject.Find(path);
+            string[] nth = path.Split('#');
+            GameObject go = nth.Length == 1 ? GameObject.Find(path) : Nth(nth[0], int.Parse(nth[1]));
             if (go == null)
             {
                 throw new ArgumentException("no active GameObject " + path);
             }
             return go;
+        }
+
+        /// <summary>The n-th (from 1) active object named by the path's last name, under the object its other names find.</summary>
+        private static GameObject Nth(string path, int n)
+        {
+            int slash = path.LastIndexOf('/');
+            string name = path.Substring(slash + 1);
+            Transform parent = slash < 0 ? null : Find(path.Substring(0, slash)).transform;
+            var all = parent == null ? UnityEngine.Object.FindObjectsOfType<Transform>() : Enumerable.Range(0, parent.childCount).Select(parent.GetChild);
+            return all.Where(t => t.name == name && t.gameObject.activeInHierarchy).Select(t => t.gameObject).ElementAtOrDefault(n - 1);
+        }
+
+        /// <summary>The UI object (one with a RectTransform) that a path target names, else null.</summary>
+        private static GameObject UiObject(string target)
+        {
+            GameObject go = IsPath(target) ? Find(target) : null;
+            return go != null && go.transform is RectTransform ? go : null;
         }
 
         /// <summary>The screen point where the target is seen: a UI object's centre, else the camera's projection; @x,y is the screen point itself.</summary>
@@ -135,7 +159,7 @@ namespace Play
             {
                 return new Vector2(Number(xyz[0]), Number(xyz[1]));
             }
-            if (xyz.Length == 3 && float.TryParse(xyz[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _))
+            if (!IsPath(target))
             {
                 return Camera.main.WorldToScreenPoint(new Vector3(Number(xyz[0]), Number(xyz[1]), Number(xyz[2])));
             }
@@ -143,13 +167,21 @@ namespace Play
             return go.transform is RectTransform ? EventSystem.ScreenPointOf(go) : (Vector2)Camera.main.WorldToScreenPoint(go.transform.position);
         }
 
+        private static bool IsPath(string target) =>
+            !target.StartsWith("@") && !(target.Split(',').Length == 3 && float.TryParse(target.Split(',')[0], NumberStyles.Float, CultureInfo.InvariantCulture, out _));
+
         private static Touch Touch(int finger, Vector2 position, TouchPhase phase) => new Touch { fingerId = finger, position = position, phase = phase };
 
         private static int Frames(float seconds) => Math.Max(1, (int)Math.Ceiling(seconds / Host.FrameStep - 1e-4));
 
-        /// <summary>One finger: down at from, held still for hold seconds, moved to to over the seconds (held still when from is to), lifted.</summary>
-        private static void Finger(Vector2 from, Vector2 to, float seconds, float hold = 0f)
+        /// <summary>One finger: down at from, held still for hold seconds, moved to to over the seconds (held still when from is to), lifted;
+        /// with a UI object, the EventSystem's pointer is pressed on it meanwhile.</summary>
+        private static void Finger(Vector2 from, Vector2 to, float seconds, float hold = 0f, GameObject ui = null)
         {
+            if (ui != null)
+            {
+                EventSystem.current.PointerDown(ui);
+            }
             Input.SetTouches(Touch(0, from, TouchPhase.Began));
             Host.Frame();
             for (int i = Frames(hold); hold > 0f && i > 0; i--)
@@ -165,6 +197,10 @@ namespace Play
                     Input.SetTouches(Touch(0, Vector2.Lerp(from, to, (float)i / n), TouchPhase.Moved));
                 }
                 Host.Frame();
+            }
+            if (ui != null)
+            {
+                EventSystem.current.PointerUp();
             }
             Input.SetTouches(Touch(0, to, TouchPhase.Ended));
             Host.Frame();
