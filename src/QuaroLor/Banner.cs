@@ -1,5 +1,5 @@
 /*
- * A banner ready to show: the id of its BannerInfo and the path of its cached picture.
+ * A banner ready to show: the id of its BannerInfo and the paths of its cached picture and video.
  */
 namespace QuaroLor
 {
@@ -9,10 +9,13 @@ namespace QuaroLor
         {
             Id = info.Id;
             ImagePath = PictureCache.GetPathByFilename(info.ImageFilename);
+            VideoPath = PictureCache.GetPathByFilename(info.VideoFilename);
         }
 
         public string Id { get; private set; }
 
         public string ImagePath { get; private set; }
+
+        public string VideoPath { get; private set; }
     }
 }

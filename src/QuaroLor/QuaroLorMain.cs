@@ -1,8 +1,9 @@
 /*
  * The banner system: a DontDestroyOnLoad singleton. It fetches the server's frequency settings and the
- * banner list, has the pictures cached, and shows a banner when asked, within the server's interval and
- * per-session maximum, else an ad of the external network within its own. A click on a banner passes
- * the parental check before the redirect; view, viewed, click and redirect are logged to the server.
+ * banner list, has the pictures and videos cached, and shows a banner when asked, within the server's
+ * interval and per-session maximum, else a video banner full screen, else an ad of the external network,
+ * each within its own. A click on a banner passes the parental check before the redirect; view, viewed,
+ * click and redirect are logged to the server.
  */
 using System;
 using System.Collections;
@@ -22,6 +23,7 @@ namespace QuaroLor
 
         private readonly BannerStorage _storage = new BannerStorage();
         private readonly BannerTimer _bannerTimer = new BannerTimer();
+        private readonly BannerTimer _videoTimer = new BannerTimer();
         private readonly BannerTimer _externalTimer = new BannerTimer();
         private readonly ShowStats _stats = new ShowStats();
 
@@ -77,6 +79,10 @@ namespace QuaroLor
             {
                 ShowBanner(_storage.GetBannerToShow());
             }
+            else if (_videoTimer.TimeToShow() && _stats.VideosShown < _settings.MaxVideosPerSession && _storage.HasVideoToShow())
+            {
+                ShowVideo(_storage.GetVideoToShow());
+            }
             else if (_externalNetwork != null && _externalTimer.TimeToShow() && _stats.ExternalsShown < _settings.MaxExternalsPerSession && _externalNetwork.TryToShowAd())
             {
                 Debug.Log("[Banner] External ad shown");
@@ -94,6 +100,7 @@ namespace QuaroLor
             Debug.Log("[Banner] Frequency settings:\n" + settings);
             _settings = settings;
             _bannerTimer.Timeout = TimeSpan.FromSeconds(settings.IntervalBetweenBanners);
+            _videoTimer.Timeout = TimeSpan.FromSeconds(settings.IntervalBetweenVideos);
             _externalTimer.Timeout = TimeSpan.FromSeconds(settings.IntervalBetweenExternals);
         }
 
@@ -128,6 +135,15 @@ namespace QuaroLor
             _stats.BannersShown++;
             _bannerTimer.Reset();
             SendLog(BannerRequestBuilder.UserAction.View);
+        }
+
+        private void ShowVideo(Banner banner)
+        {
+            Debug.Log("[Banner] Showing video " + banner.Id);
+            Handheld.PlayFullScreenMovie("file://" + banner.VideoPath);
+            _stats.VideosShown++;
+            _videoTimer.Reset();
+            StartCoroutine(SendLogRequest(BannerRequestBuilder.PutLogsUrl(banner.Id, BannerRequestBuilder.UserAction.View)));
         }
 
         private void OnCloseClicked()

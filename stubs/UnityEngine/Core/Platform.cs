@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): the device and its services (Debug log, Application, Screen, SystemInfo, PlayerPrefs, Android JNI).
+// Stand-in for the Unity engine (UnityEngine): the device and its services (Debug log, Application, Screen, SystemInfo, Handheld, PlayerPrefs, Android JNI).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -161,6 +161,16 @@ namespace UnityEngine
         public static string deviceModel => "Stand-in";
 
         public static DeviceType deviceType => DeviceType.Handheld;
+    }
+
+    public static class Handheld
+    {
+        /// <summary>Logs the movie; it has played to its end when the call returns.</summary>
+        public static bool PlayFullScreenMovie(string path)
+        {
+            Debug.Log("Handheld.PlayFullScreenMovie: " + path);
+            return true;
+        }
     }
 
     /// <summary>
