@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using DRARITEC.Cubes;
@@ -16,7 +17,7 @@ namespace Cubes.Tests
     public class BannerStartTests : GameTest
     {
         [Fact]
-        public void ClosingAnUnboughtOfferShowsABannerAfterTheFirstSessionThenTheVideoAd()
+        public void ClosingAnUnboughtOfferShowsABannerAfterTheFirstSessionThenTheVideoBannerThenTheVideoAd()
         {
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; // Host.Reset keeps it
             PlayerPrefs.SetInt("banners.first_run", 1);
@@ -38,16 +39,26 @@ namespace Cubes.Tests
 
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<UnityUIBannerView>());
 
-            // Inside the banner interval the next closed offer gets the video ad instead.
+            // Inside the banner interval the next closed offer plays the cached video banner, the one after gets the video ad.
             var log = new System.Collections.Generic.List<string>();
             Application.logMessageReceived += (condition, stack, type) => log.Add(condition);
             EventSystem.current.Click(UnityEngine.Object.FindObjectOfType<UnityUIBannerView>().transform.Find("Close").gameObject);
+            CloseAnOffer();
+            string video = Assert.Single(log.Where(l => l.StartsWith("Handheld.PlayFullScreenMovie: file:///")));
+            Assert.True(File.Exists(video.Substring("Handheld.PlayFullScreenMovie: file://".Length)) && video.EndsWith("/banners/puzzle.mp4"), video);
+            Assert.DoesNotContain("Appodeal: show ad type 128", log);
+            CloseAnOffer();
+            Assert.Contains("Appodeal: show ad type 128", log);
+            Assert.Single(log.Where(l => l.StartsWith("Handheld.")));
+            Assert.Null(UnityEngine.Object.FindObjectOfType<UnityUIBannerView>());
+        }
+
+        private static void CloseAnOffer()
+        {
             EventSystem.current.Click(UnityEngine.Object.FindObjectsOfType<IconController>().First(i => i.DragElementData.PrefabName == "CUB003_GREEN").gameObject);
             Host.Frame();
             EventSystem.current.Click(UnityEngine.Object.FindObjectOfType<ViewPurchasesOffer>().transform.Find("ButtonClose").gameObject);
             Host.RunSeconds(1f);
-            Assert.Contains("Appodeal: show ad type 128", log);
-            Assert.Null(UnityEngine.Object.FindObjectOfType<UnityUIBannerView>());
         }
     }
 }
