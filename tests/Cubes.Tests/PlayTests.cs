@@ -23,8 +23,10 @@ namespace Cubes.Tests
 
         public PlayTests()
         {
-            Application.logMessageReceived += (condition, stack, type) => _log.Add(type + " " + condition);
+            Application.logMessageReceived += Log;
         }
+
+        private void Log(string condition, string stack, LogType type) => _log.Add(type + " " + condition);
 
         [Fact]
         public void IconDraggedOntoTheBoardLandsAsAPieceCountedOnItsIconAndSaved()
@@ -68,11 +70,12 @@ namespace Cubes.Tests
         }
 
         [Fact]
-        public void ATreeDroppedNextToACubeMakesItReactWithItsSoundAndABubbleFacingTheCamera()
+        public void ATreeDroppedNextToACubeRestoredFromTheSaveMakesItReactWithItsSoundAndABubbleFacingTheCamera()
         {
             StartGame();
             DragIcon(Icon("CUB001_RED"), Cell);
             Host.RunSeconds(5f);
+            Restart();
             var cube = (CubeEntity)Pieces("CUB001_RED").Single();
             var sound = Resources.Load<ConfigReactions>("Config/ConfigReactions").GetReactionSound(DRARITEC.UI.Panel.ElementTypes.Trees, cube.Data.Temper);
 
@@ -283,6 +286,7 @@ namespace Cubes.Tests
             Host.Quit();
             Host.Reset();
             Host.Init(null, DataPath);
+            Application.logMessageReceived += Log; // Host.Reset lets go of the handlers
             GameTest.StartGame();
             Host.RunSeconds(6f);
         }

@@ -13,6 +13,7 @@ namespace UnityEngine
     public class Component : Object
     {
         [NonSerialized] internal GameObject m_GameObject;
+        [NonSerialized] internal bool m_Described;
 
         public GameObject gameObject => m_GameObject;
 

@@ -375,6 +375,7 @@ namespace UnityEngine
             foreach (Component c in source.m_Components.Where(c => !(c is Transform)))
             {
                 Component copy = CreateComponent(c.GetType());
+                copy.m_Described = c.m_Described;
                 Attach(copy, go);
                 map[c] = copy;
             }

@@ -306,6 +306,7 @@ namespace UnityEngine
                 {
                     Engine.Attach(c, go);
                 }
+                c.m_Described = true;
                 if (c is Behaviour b && entry.Value.TryGetProperty("enabled", out JsonElement enabled))
                 {
                     b.m_Enabled = enabled.GetBoolean();

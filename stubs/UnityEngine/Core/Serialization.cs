@@ -239,16 +239,18 @@ namespace UnityEngine
         /// The game's serialized fields (not the stand-ins' own): a null Object field gets the Resources file
         /// at "ComponentType/field" (the component's type, then the field's declaring type) or else a blank
         /// placeholder; a null array or list becomes empty; a null [Serializable] object a default one.
+        /// A component of a prefab description (or its clone) keeps the Object fields that the description
+        /// left null, as a prefab does in Unity; only its art gets a blank.
         /// </summary>
         internal static void FillPlaceholders(MonoBehaviour mb)
         {
             foreach (FieldInfo f in Fields(mb.GetType()).Where(f => f.DeclaringType.Assembly != Engine.StubAssembly))
             {
-                if (!ReferenceEquals(f.GetValue(mb), null))
+                Type t = f.FieldType;
+                if (!ReferenceEquals(f.GetValue(mb), null) || (mb.m_Described && typeof(Object).IsAssignableFrom(t) && !IsArt(t)))
                 {
                     continue;
                 }
-                Type t = f.FieldType;
                 if (typeof(Object).IsAssignableFrom(t))
                 {
                     f.SetValue(mb, Resources.LoadExisting(mb.GetType().Name + "/" + f.Name, t)
