@@ -31,6 +31,23 @@ namespace Cubes.Tests
         }
 
         [Fact]
+        public void ACubeSmilesAtRestAndOpensItsMouthWhileATapPlays()
+        {
+            var cube = Object.FindObjectOfType<GameController>().CreateDragObject("CUB001_RED");
+            var smile = cube.transform.Find("Graph/MouthSmile").gameObject;
+            var open = cube.transform.Find("Graph/MouthOpen").gameObject;
+            Host.RunFrames(3);
+            Assert.True(smile.activeSelf && !open.activeSelf);
+
+            cube.Click();
+            Host.RunFrames(3);
+            Assert.True(open.activeSelf && !smile.activeSelf);
+
+            Host.RunSeconds(1f);
+            Assert.True(smile.activeSelf && !open.activeSelf);
+        }
+
+        [Fact]
         public void CubesOnTheGroundTurnSadAfterTwoIdleMinutesAndHappyOnActivity()
         {
             var game = Object.FindObjectOfType<GameController>();

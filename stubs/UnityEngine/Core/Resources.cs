@@ -24,7 +24,8 @@
 //           "_root": {"ref": ""},                                   ("" = the root; without "type" the field's type decides)
 //           "_bubble": "Bubbles/Happy",                             a Resources path (or {"asset": "Bubbles/Happy"})
 //           "_icon": null } },
-//       { "type": "Animator", "fields": { "clips": [ {"trigger": "Open", "length": 0.5, "events": ["OnOpened"]} ] } },
+//       { "type": "Animator", "fields": { "clips": [ {"trigger": "Open", "length": 0.5, "events": ["OnOpened"],
+//                                                    "keys": [ {"path": "Ufo/Lid", "position": {"x": 0, "y": 1, "z": 0}} ]} ] } },
 //       { "type": "Button", "fields": { "m_OnClick": { "m_PersistentCalls": [ {"target": {"ref": "", "type": "Window"}, "method": "Close"} ] } } }
 //     ],
 //     "children": [ { "name": "Ufo", "components": [ { "type": "MarkerUfoAnimator" } ] } ]

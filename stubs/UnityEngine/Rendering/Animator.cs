@@ -7,8 +7,8 @@ namespace UnityEngine
 {
     // A clip of a prefab description: the trigger that starts it (empty: the clip plays whenever
     // its state is entered, e.g. the entry state), the state it plays in, its length in game
-    // seconds, the animation-event methods sent (SendMessage) when it ends, and the state entered
-    // then (empty: "Idle").
+    // seconds, the animation-event methods sent (SendMessage) when it ends, the state entered
+    // then (empty: "Idle"), and the children it keys.
     [Serializable]
     public class AnimatorClip
     {
@@ -17,6 +17,16 @@ namespace UnityEngine
         public float length;
         public string[] events;
         public string next;
+        public AnimatorKey[] keys;
+    }
+
+    // A child (path from the animator's object) held at a local position while its clip's state lasts;
+    // in a state that does not key it, it is back at its own position (Unity's "write defaults").
+    [Serializable]
+    public class AnimatorKey
+    {
+        public string path;
+        public Vector3 position;
     }
 
     // A StateMachineBehaviour of a prefab description: its type name, and the states it is on
@@ -75,6 +85,7 @@ namespace UnityEngine
         [NonSerialized] private float _time;
         [NonSerialized] private bool _started;
         [NonSerialized] private bool _subscribed;
+        [NonSerialized] private Dictionary<Transform, Vector3> _defaults;
 
         private Dictionary<string, bool> Bools => _bools ?? (_bools = new Dictionary<string, bool>());
         private Dictionary<string, int> Ints => _ints ?? (_ints = new Dictionary<string, int>());
@@ -181,6 +192,17 @@ namespace UnityEngine
             _state = state;
             _playing = clip;
             _time = 0f;
+            _defaults = _defaults ?? new Dictionary<Transform, Vector3>();
+            foreach (KeyValuePair<Transform, Vector3> p in _defaults)
+            {
+                p.Key.localPosition = p.Value;
+            }
+            foreach (AnimatorKey key in clip?.keys ?? new AnimatorKey[0])
+            {
+                Transform child = transform.Find(key.path);
+                _defaults.TryAdd(child, child.localPosition);
+                child.localPosition = key.position;
+            }
             AnimatorStateInfo info = StateInfo;
             foreach (var p in Behaviours.Where(p => IsOn(p.Key, state)).ToList())
             {
