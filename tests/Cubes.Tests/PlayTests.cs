@@ -29,15 +29,18 @@ namespace Cubes.Tests
         private void Log(string condition, string stack, LogType type) => _log.Add(type + " " + condition);
 
         [Fact]
-        public void IconDraggedOntoTheBoardLandsAsAPieceCountedOnItsIconAndSaved()
+        public void IconDraggedOntoTheBoardLandsAsAPieceWithItsShadowCountedOnItsIconAndSaved()
         {
             StartGame();
             var icon = Icon("CUB001_RED");
 
             DragIcon(icon, Cell);
+            var shadow = Pieces("CUB001_RED").Single().transform.Find("Shadow").gameObject;
+            Assert.False(shadow.activeSelf); // carried
             Host.RunSeconds(5f);
 
             Assert.Single(Pieces("CUB001_RED"));
+            Assert.True(shadow.activeSelf);
             Assert.Equal(1, icon.GetComponentsInChildren<UI.GameHud.CounterElement>().Count(e => !e.transform.Find("Full").gameObject.activeSelf));
             Restart();
             Assert.Single(Pieces("CUB001_RED"));
