@@ -2,7 +2,8 @@
 // Usage: Servers [PORT]  (else $SERVERS_PORT, else 8080; 0 picks a free port). It listens on 127.0.0.1 as the
 // HTTP proxy that the game reaches through HTTP_PROXY=http://127.0.0.1:PORT, so each request names its
 // server: GET http://<host>/<path>?<query> is answered with the file data/<host>/<path>, and a banner log
-// (ad.banners.example/api/v1/logs) is printed. It also starts the debug-log receiver on port 9000.
+// (ad.banners.example/api/v1/logs) is printed. It also starts the debug-log receiver on port 9000. The tests start it
+// in their own process on a free port (tests/Cubes.Tests/TestSetup.cs).
 using System;
 using System.IO;
 using System.Net;
@@ -20,16 +21,25 @@ namespace Servers
 
         public static void Main(string[] args)
         {
-            int port = int.Parse(args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("SERVERS_PORT") ?? "8080");
+            Console.WriteLine("listening on 127.0.0.1:" + Start(int.Parse(args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("SERVERS_PORT") ?? "8080")));
+            System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+        }
+
+        /// <summary>Starts the servers in the background (the tests start them this way too); returns the HTTP port.</summary>
+        public static int Start(int port)
+        {
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
-            Console.WriteLine("listening on 127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
             NetLogReceiver.Start(9000);
-            while (true)
+            Task.Run(() =>
             {
-                TcpClient client = listener.AcceptTcpClient();
-                Task.Run(() => Serve(client));
-            }
+                while (true)
+                {
+                    TcpClient client = listener.AcceptTcpClient();
+                    Task.Run(() => Serve(client));
+                }
+            });
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
         }
 
         private static void Serve(TcpClient client)

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Cubes.Tests
 {
-    /// <summary>Banners in a game run from the start, against stubs/Servers (HTTP_PROXY from .ci/run).</summary>
+    /// <summary>Banners in a game run from the start, against stubs/Servers (started by TestSetup).</summary>
     public class BannerStartTests : GameTest
     {
         [Fact]

@@ -95,7 +95,7 @@ namespace Cubes.Tests
             var watch = Stopwatch.StartNew();
             while (button.Button.color != Color.green)
             {
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "timed out: is stubs/Servers running and HTTP_PROXY set (README)?");
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "timed out");
                 Host.Frame();
                 Thread.Sleep(5);
             }
