@@ -44,12 +44,12 @@ namespace Cubes.Tests
             Application.logMessageReceived += (condition, stack, type) => log.Add(condition);
             EventSystem.current.Click(UnityEngine.Object.FindObjectOfType<UnityUIBannerView>().transform.Find("Close").gameObject);
             CloseAnOffer();
-            string video = Assert.Single(log.Where(l => l.StartsWith("Handheld.PlayFullScreenMovie: file:///")));
+            string video = Assert.Single(log, l => l.StartsWith("Handheld.PlayFullScreenMovie: file:///"));
             Assert.True(File.Exists(video.Substring("Handheld.PlayFullScreenMovie: file://".Length)) && video.EndsWith("/banners/puzzle.mp4"), video);
             Assert.DoesNotContain("Appodeal: show ad type 128", log);
             CloseAnOffer();
             Assert.Contains("Appodeal: show ad type 128", log);
-            Assert.Single(log.Where(l => l.StartsWith("Handheld.")));
+            Assert.Single(log, l => l.StartsWith("Handheld."));
             Assert.Null(UnityEngine.Object.FindObjectOfType<UnityUIBannerView>());
         }
 

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Cubes.Tests
 {
-    /// <summary>The banner system against stubs/Servers (HTTP_PROXY points the game's server names at it).</summary>
+    /// <summary>The banner system against stubs/Servers (TestSetup makes it the game's proxy).</summary>
     public class BannerTests : GameTest, IDisposable
     {
         private readonly List<string> _log = new List<string>();
@@ -49,16 +49,18 @@ namespace Cubes.Tests
         [Fact]
         public void ClickNeedsTheParentalGate()
         {
-            var gate = new GameObject("Gate").AddComponent<ParentalGate>();
+            new GameObject("UIController").AddComponent<DRARITEC.Cubes.UI.UIController>();
+            new GameObject("BannerManager").AddComponent<BannerManager>();
             UnityUIBannerView view = ShowBanner();
 
             EventSystem.current.Click(view.transform.Find("Banner/Picture").gameObject);
             RunUntil(() => Sent("click"));
             RunFor(TimeSpan.FromMilliseconds(300));
-            Assert.Equal(1, gate.Asked);
+            var gate = UnityEngine.Object.FindObjectOfType<DRARITEC.Cubes.UI.ParentControlWindow>();
+            Assert.NotNull(gate);
             Assert.False(Sent("redirect"));
 
-            gate.Confirm();
+            gate.OnSuccess();
             RunUntil(() => Sent("redirect"));
         }
 
@@ -119,23 +121,6 @@ namespace Cubes.Tests
         {
             var watch = Stopwatch.StartNew();
             RunUntil(() => watch.Elapsed >= time);
-        }
-
-        private class ParentalGate : MonoBehaviour, IParentalControl
-        {
-            public int Asked;
-
-            public event Action AgeConfirmed;
-
-            public void ShowParentalControl()
-            {
-                Asked++;
-            }
-
-            public void Confirm()
-            {
-                AgeConfirmed?.Invoke();
-            }
         }
     }
 }

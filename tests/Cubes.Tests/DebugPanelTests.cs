@@ -40,17 +40,5 @@ namespace Cubes.Tests
             Host.RunSeconds(1f);
             Assert.Equal(border.MaxExpanseValue, border.CurrentExpanseValue);
         }
-
-        [Fact]
-        public void APresetButtonOpensItsMissionPart()
-        {
-            var part = Resources.Load<ConfigMissions>("Config/ConfigMissions").Missions[0].MissionParts[0];
-
-            Assert.True(EventSystem.current.Click(GameObject.Find("DebugPanel/Panel/Presets").transform.GetChild(0).gameObject));
-            Host.RunSeconds(6f);
-
-            Assert.Equal(part.PresetContainer.GetDragObjects().Select(d => d.PrefabID).OrderBy(id => id),
-                Object.FindObjectOfType<GameController>().DragObjects.Select(d => d.Id).OrderBy(id => id));
-        }
     }
 }

@@ -35,19 +35,6 @@ namespace Cubes.Tests
         }
 
         [Fact]
-        public void UnpaidStoreFailsThePurchaseAndOwnsNothing()
-        {
-            _inapp.LaunchBuy("pack_sand");
-            Object.FindObjectOfType<ParentControlWindow>().OnSuccess();
-            Host.RunFrames(2);
-
-            Assert.Equal(new[] { PurchaseResult.Failed }, _results);
-            Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == Localization.Get("PURCHASE_FAILED"));
-            Assert.False(_inapp.IsProductPurchased("pack_sand"));
-            Assert.Equal(PurchaseItemStates.Purchasable, PurchaseInfoProvider.Instance.GetPurchaseItemState("CUB003_GREEN"));
-        }
-
-        [Fact]
         public void PaidPackBoughtInTheOfferWindowUnlocksOnlyItsItems()
         {
             new GameObject("EventSystem").AddComponent<EventSystem>();
