@@ -176,7 +176,7 @@ namespace Play
 
         /// <summary>One finger: down at from, held still for hold seconds, moved to to over the seconds (held still when from is to), lifted;
         /// with a UI object, the EventSystem's pointer is pressed on it meanwhile.</summary>
-        private static void Finger(Vector2 from, Vector2 to, float seconds, float hold = 0f, GameObject ui = null)
+        public static void Finger(Vector2 from, Vector2 to, float seconds, float hold = 0f, GameObject ui = null)
         {
             if (ui != null)
             {
@@ -231,7 +231,7 @@ namespace Play
         }
 
         /// <summary>A drag that starts on a UI object and ends at the target: the EventSystem's drag events and the finger together.</summary>
-        private static void IconDrag(GameObject icon, Vector2 to)
+        public static void IconDrag(GameObject icon, Vector2 to)
         {
             Vector2 from = EventSystem.ScreenPointOf(icon);
             EventSystem.current.BeginDrag(icon);

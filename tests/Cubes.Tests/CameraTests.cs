@@ -20,7 +20,7 @@ namespace Cubes.Tests
             var group = Object.FindObjectOfType<CameraGroup>().transform;
             var before = group.position;
 
-            Finger(new Vector2(300, 620), new Vector2(500, 620));
+            Play.Program.Finger(new Vector2(300, 620), new Vector2(500, 620), 0.5f);
             Host.RunFrames(10);
 
             Assert.NotEqual(before, group.position);

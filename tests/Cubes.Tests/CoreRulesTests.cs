@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using Cubes.Craft;
 using Cubes.prototype;
 using DRARITEC.Cubes.Cells;
@@ -20,7 +19,7 @@ namespace Cubes.Tests
             var holder = new GameObject("Recipes");
             holder.SetActive(false);
             var recipes = holder.AddComponent<RecipiesContainer>();
-            Serialize(recipes, "receipts", new TextAsset("receipts;WATER;FIRE\nEARTH;MUD;LAVA\nAIR;RAIN;\n"));
+            Set(recipes, "receipts", new TextAsset("receipts;WATER;FIRE\nEARTH;MUD;LAVA\nAIR;RAIN;\n"));
 
             holder.SetActive(true);
 
@@ -110,10 +109,5 @@ namespace Cubes.Tests
             return piece;
         }
 
-        /// <summary>What the scene's serialized data gives a private field before Awake.</summary>
-        private static void Serialize(object component, string field, object value)
-        {
-            component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
-        }
     }
 }

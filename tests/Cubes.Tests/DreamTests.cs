@@ -1,4 +1,3 @@
-using System.Reflection;
 using DRARITEC.Cubes.UI;
 using DRARITEC.Cubes.UI.Dreams;
 using UnityEngine;
@@ -15,18 +14,6 @@ namespace Cubes.Tests
             StartGame();
             Host.RunSeconds(6f);
             Object.FindObjectOfType<TutorialController>().CompleteTutorial();
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            var type = owner.GetType();
-            FieldInfo field = null;
-            while (field == null)
-            {
-                field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-                type = type.BaseType;
-            }
-            return (T)field.GetValue(owner);
         }
 
         [Fact]

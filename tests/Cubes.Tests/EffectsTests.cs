@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using DarkTonic.MasterAudio;
 using DRARITEC.Cubes.Config;
 using DRARITEC.Cubes.Effects;
@@ -18,11 +17,6 @@ namespace Cubes.Tests
         {
             StartGame();
             Host.RunSeconds(6f);
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using DRARITEC.Cubes.Navimesh;
 using UnityEngine;
 using Xunit;
@@ -8,10 +7,6 @@ namespace Cubes.Tests
 {
     public class NavimeshTests : GameTest
     {
-        private static void Set(Component component, string field, object value)
-        {
-            component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
-        }
 
         [Fact]
         public void ObstaclesFlagTheirCellsAndAClickMovesTheMarker()

@@ -187,12 +187,12 @@ namespace Cubes.Tests
             string tapSound = "MasterAudio: play " + Resources.Load<DRARITEC.Cubes.Config.ConfigSounds>("Config/ConfigSounds").OnTap;
 
             _log.Clear();
-            Finger(Screen(Cell), Screen(Cell), 0f);
+            Play.Program.Finger(Screen(Cell), Screen(Cell), 0f);
             Host.RunSeconds(1f);
             Assert.Contains("Log " + tapSound, _log);
             Assert.Same(piece, Pieces("CUB001_RED").Single());
 
-            Finger(Screen(Cell), Screen(Elsewhere), 1f);
+            Play.Program.Finger(Screen(Cell), Screen(Elsewhere), 0.5f, 0.5f);
             Host.RunSeconds(5f);
             piece = Pieces("CUB001_RED").Single();
             Assert.Equal(Object.FindObjectOfType<CellsContainer>().GetCellIndex(Elsewhere).X, piece.Cells[0].Index.X);
@@ -263,21 +263,6 @@ namespace Cubes.Tests
 
         private static Vector2 Screen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
 
-        /// <summary>One finger down at from, moved to to over the seconds (held when they are the same), lifted.</summary>
-        private static new void Finger(Vector2 from, Vector2 to, float seconds)
-        {
-            Input.SetTouches(new Touch { fingerId = 0, position = from, phase = TouchPhase.Began });
-            Host.Frame();
-            int n = (int)(seconds * 30);
-            for (int i = 1; i <= n; i++)
-            {
-                Input.SetTouches(new Touch { fingerId = 0, position = Vector2.Lerp(from, to, i < n / 2 ? 0f : (i - n / 2f) / (n / 2f)), phase = TouchPhase.Moved });
-                Host.Frame();
-            }
-            Input.SetTouches(new Touch { fingerId = 0, position = to, phase = TouchPhase.Ended });
-            Host.Frame();
-        }
-
         private static BaseDragObject[] Pieces(string id)
         {
             return Object.FindObjectOfType<GameController>().DragObjects.Where(d => d.Id == id).ToArray();
@@ -320,17 +305,17 @@ namespace Cubes.Tests
 
         private static void Tap(GameObject target)
         {
-            Finger(Screen(target.transform.position), Screen(target.transform.position), 0f);
+            Play.Program.Finger(Screen(target.transform.position), Screen(target.transform.position), 0f);
         }
 
         private static void DragIcon(Component icon, GameObject target)
         {
-            GameTest.DragIcon(icon, EventSystem.ScreenPointOf(target));
+            Play.Program.IconDrag(icon.gameObject, EventSystem.ScreenPointOf(target));
         }
 
         private static void DragIcon(Component icon, Vector3 world)
         {
-            GameTest.DragIcon(icon, (Vector2)Camera.main.WorldToScreenPoint(world));
+            Play.Program.IconDrag(icon.gameObject, Camera.main.WorldToScreenPoint(world));
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Assets.Scripts.UI.GameHud;
 using DRARITEC.Cubes.Animations;
 using DRARITEC.Cubes.Config;
@@ -22,20 +21,6 @@ namespace Cubes.Tests
 {
     public class SceneComponentTests : GameTest
     {
-        // Sets a serialized field as the inspector would.
-        private static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new ArgumentException(field);
-        }
 
         private static GameObject Inactive(string name, Transform parent = null)
         {

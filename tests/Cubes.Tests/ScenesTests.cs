@@ -230,11 +230,6 @@ namespace Cubes.Tests
             _loaded.Add(scene.name);
         }
 
-        private static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
-        }
-
         private void OnLog(string condition, string stackTrace, LogType type)
         {
             _log.Add(condition);

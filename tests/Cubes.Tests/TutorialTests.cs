@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using DRARITEC.Cubes;
 using DRARITEC.Cubes.Cells;
 using DRARITEC.Cubes.Config;
@@ -74,24 +73,24 @@ namespace Cubes.Tests
                 switch (step)
                 {
                     case PullStep _:
-                        DragIcon(Field<Component>(step, "_icon"), CellPoint(step));
+                        Play.Program.IconDrag(Field<Component>(step, "_icon").gameObject, CellPoint(step));
                         break;
                     case WaitForClickStep _:
                         Tap(Camera.main.WorldToScreenPoint(Field<TutorialLocatorBase>(step, "_locator").LocationTransform.position));
                         break;
                     case MarkerSwipeStep _:
-                        Finger(Camera.main.WorldToScreenPoint(Field<Component>(step, "_marker").transform.position), CellPoint(step), 0f);
+                        Play.Program.Finger(Camera.main.WorldToScreenPoint(Field<Component>(step, "_marker").transform.position), CellPoint(step), 0.5f);
                         break;
                     case WaitForCellsFilledStep _:
                         var free = Enumerable.Range(0, 9).Select(i => cells.GetNotTerrainCellAbove(cells[new IntVector3(i / 3, 0, i % 3)])).First(c => c.IsFree);
-                        DragIcon(Icon("CUB001_RED"), Camera.main.WorldToScreenPoint(cells.GetCellPosition(free.Index)));
+                        Play.Program.IconDrag(Icon("CUB001_RED").gameObject, Camera.main.WorldToScreenPoint(cells.GetCellPosition(free.Index)));
                         break;
                     case DeleteObjectTutorialStep _:
                         Vector2 piece = Camera.main.WorldToScreenPoint(Field<Component>(step, "_deleteObject").transform.position);
-                        Finger(piece, EventSystem.ScreenPointOf(GameObject.Find("GameHud/RecycleBin")), 1f);
+                        Play.Program.Finger(piece, EventSystem.ScreenPointOf(GameObject.Find("GameHud/RecycleBin")), 0.5f, 1f);
                         break;
                     case SetTerrainStep _:
-                        DragIcon(Icon("TER001_GRASS"), CellPoint(step));
+                        Play.Program.IconDrag(Icon("TER001_GRASS").gameObject, CellPoint(step));
                         Host.RunSeconds(1f);
                         for (int i = 0; i < 3; i++)
                             Tap(CellPoint(step));
@@ -123,7 +122,7 @@ namespace Cubes.Tests
                         break;
                     case WaitForDragStep _:
                         Vector2 blue = Camera.main.WorldToScreenPoint(Object.FindObjectOfType<GameController>().DragObjects.First(d => d.Id == "CUB002_BLUE").transform.position);
-                        Finger(blue, blue + new Vector2(60f, 0f), 1f);
+                        Play.Program.Finger(blue, blue + new Vector2(60f, 0f), 0.5f, 1f);
                         break;
                 }
                 Host.RunSeconds(4f);
@@ -133,17 +132,6 @@ namespace Cubes.Tests
             Assert.Contains("Log \t Complete step 29:WaitForDrag", _log);
             Assert.DoesNotContain(_log, line => line.StartsWith("Exception") || line.Contains("Tutorial error"));
             Assert.True(Object.FindObjectOfType<PlayerProgress>().IsTutorialComplete());
-        }
-
-        private static T Field<T>(object owner, string name)
-        {
-            for (var type = owner.GetType(); type != null; type = type.BaseType)
-            {
-                var field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic);
-                if (field != null)
-                    return (T)field.GetValue(owner);
-            }
-            throw new MissingFieldException(name);
         }
 
         private static IconController Icon(string id)
