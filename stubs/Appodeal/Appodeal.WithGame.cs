@@ -12,9 +12,8 @@ namespace AppodealAds.Unity.Api
             Debug
         }
 
-        // Host settings: whether an ad is ready once initialized, and how long it shows (game seconds).
-        public static bool AdAvailable = true;
-        public static float AdLength = 3f;
+        // How long an ad shows (game seconds).
+        private const float AdLength = 3f;
 
         private static IRewardedVideoAdListener _rewardedListener;
         private static INonSkippableVideoAdListener _nonSkippableListener;
@@ -47,22 +46,19 @@ namespace AppodealAds.Unity.Api
         {
             UnityEngine.Debug.Log("Appodeal: initialize " + appKey + " types " + adTypes);
             _initializedTypes |= adTypes;
-            if (AdAvailable)
+            if (_nonSkippableListener != null)
             {
-                if (_nonSkippableListener != null)
-                {
-                    _nonSkippableListener.onNonSkippableVideoLoaded();
-                }
-                else if (_rewardedListener != null)
-                {
-                    _rewardedListener.onRewardedVideoLoaded();
-                }
+                _nonSkippableListener.onNonSkippableVideoLoaded();
+            }
+            else if (_rewardedListener != null)
+            {
+                _rewardedListener.onRewardedVideoLoaded();
             }
         }
 
         public static bool isLoaded(int adTypes)
         {
-            return AdAvailable && (_initializedTypes & adTypes) != 0;
+            return (_initializedTypes & adTypes) != 0;
         }
 
         // The ad is reported to the non-skippable listener if one is set, else to the rewarded one.

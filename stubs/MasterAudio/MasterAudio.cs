@@ -6,7 +6,7 @@ namespace DarkTonic.MasterAudio
 {
     public class MasterAudio : MonoBehaviour
     {
-        public static float SoundLength = 1f;
+        private const float SoundLength = 1f;
 
         private static MasterAudio _instance;
         private static bool _playlistsMuted;

@@ -1,4 +1,4 @@
-// Stand-in for UniRx (UniRx): the per-frame loop behind EveryUpdate, the game-clock timers and AddTo.
+// Stand-in for UniRx (UniRx): the per-frame loop behind the game-clock timers and AddTo.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -66,16 +66,6 @@ namespace UniRx
             return Rx.Concat(sources);
         }
 
-        /// <summary>Ticks 0, 1, 2... once per frame (on Host.Updating) while subscribed.</summary>
-        public static IObservable<long> EveryUpdate()
-        {
-            return Create<long>(observer =>
-            {
-                long count = 0;
-                return FrameLoop.Add(() => observer.OnNext(count++));
-            });
-        }
-
         /// <summary>
         /// Gives 0 and completes once dueTime of game time (Time.time) has passed since the frame
         /// it was subscribed in; checked once per frame.

@@ -76,7 +76,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Gets Unity's messages by name (public or private): Awake, OnEnable, Start, Update, LateUpdate,
-    /// OnDisable, OnDestroy, OnApplicationPause/Focus/Quit; see Engine for the order.
+    /// OnDisable, OnDestroy, OnApplicationQuit; see Engine for the order.
     /// </summary>
     public class MonoBehaviour : Behaviour
     {
@@ -86,9 +86,5 @@ namespace UnityEngine
 
         /// <summary>Runs the routine at once up to its first yield; it stops when the object is deactivated or destroyed.</summary>
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
-
-        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(routine);
-
-        public void StopAllCoroutines() => Coroutines.StopAll(this);
     }
 }

@@ -84,14 +84,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void Stop(Coroutine c)
-        {
-            if (c != null)
-            {
-                c.m_Done = true;
-            }
-        }
-
         internal static void StopAll(MonoBehaviour owner)
         {
             Running.ForEach(c => c.m_Done |= ReferenceEquals(c.m_Owner, owner));

@@ -135,8 +135,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) => Listeners.RemoveAll(l => l == call);
 
-        public void RemoveAllListeners() => Listeners.Clear();
-
         public void Invoke()
         {
             InvokePersistent(false, null);
@@ -157,8 +155,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) => Listeners.Add(call);
 
         public void RemoveListener(UnityAction<T0> call) => Listeners.RemoveAll(l => l == call);
-
-        public void RemoveAllListeners() => Listeners.Clear();
 
         public void Invoke(T0 arg0)
         {

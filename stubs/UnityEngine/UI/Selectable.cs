@@ -9,12 +9,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected bool m_Interactable = true;
 
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
-
         protected bool IsActiveAndInteractable() => IsActive() && m_Interactable;
     }
 
