@@ -21,14 +21,6 @@ namespace UnityEditor.XCodeAPI {
 			}
 		}
 
-		public List<string> files
-		{
-			get
-			{
-				return this.mainList;
-			}
-		}
-
 		protected override SortedDictionary<string, PropertyType> knownProperties
 		{
 			get

@@ -26,14 +26,6 @@ namespace UnityEditor.XCodeAPI {
 			}
 		}
 
-		public List<string> children
-		{
-			get
-			{
-				return this.mainList;
-			}
-		}
-
 		protected override SortedDictionary<string, PropertyType> knownProperties
 		{
 			get
