@@ -23,14 +23,15 @@ namespace Servers
                 Console.WriteLine("net log: port " + port + " not available: " + e.Message);
                 return;
             }
-            Task.Run(() =>
+            // Threads of their own: a client stays for the game's whole run and must not hold the thread pool.
+            Task.Factory.StartNew(() =>
             {
                 while (true)
                 {
                     TcpClient client = listener.AcceptTcpClient();
-                    Task.Run(() => Receive(client));
+                    Task.Factory.StartNew(() => Receive(client), TaskCreationOptions.LongRunning);
                 }
-            });
+            }, TaskCreationOptions.LongRunning);
         }
 
         private static void Receive(TcpClient client)

@@ -31,14 +31,14 @@ namespace Servers
             var listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             NetLogReceiver.Start(9000);
-            Task.Run(() =>
+            Task.Factory.StartNew(() =>
             {
                 while (true)
                 {
                     TcpClient client = listener.AcceptTcpClient();
                     Task.Run(() => Serve(client));
                 }
-            });
+            }, TaskCreationOptions.LongRunning);
             return ((IPEndPoint)listener.LocalEndpoint).Port;
         }
 
