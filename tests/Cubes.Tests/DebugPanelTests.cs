@@ -1,5 +1,6 @@
 using System.Linq;
 using DRARITEC.Cubes.Config;
+using DRARITEC.Cubes.DebugConsole;
 using DRARITEC.Cubes.Game;
 using DRARITEC.Save;
 using UnityEngine;
@@ -16,7 +17,7 @@ namespace Cubes.Tests
         {
             StartGame();
             Host.RunSeconds(6f);
-            Assert.True(EventSystem.current.Click(GameObject.Find("GameHud/DebugPanel/ButtonShow")));
+            Object.FindObjectOfType<DebugPanel>().ShowPanel(); // no control of the shipped HUD opens it
             Host.Frame();
         }
 

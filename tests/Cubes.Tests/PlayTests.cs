@@ -3,6 +3,7 @@ using System.Linq;
 using DRARITEC.Cubes;
 using DRARITEC.Cubes.Cells;
 using DRARITEC.Cubes.Config;
+using DRARITEC.Cubes.DebugConsole;
 using DRARITEC.Cubes.Game;
 using DRARITEC.Cubes.UI;
 using DRARITEC.MoveObject;
@@ -285,9 +286,9 @@ namespace Cubes.Tests
             GameTest.StartGame();
             Host.RunSeconds(6f);
             Assert.Equal("Game", SceneManager.GetActiveScene().name);
-            Assert.True(EventSystem.current.Click(GameObject.Find("GameHud/DebugPanel/ButtonShow")));
+            Object.FindObjectOfType<DebugPanel>().ShowPanel();
             Assert.True(EventSystem.current.Click(GameObject.Find("DebugPanel/Panel/ButtonCompleteTutorial")));
-            Assert.True(EventSystem.current.Click(GameObject.Find("GameHud/DebugPanel/ButtonShow")));
+            Object.FindObjectOfType<DebugPanel>().ShowPanel();
             Host.RunSeconds(1f);
         }
 

@@ -193,7 +193,7 @@ namespace Cubes.Tests
 
         private static void DebugButton(string name)
         {
-            EventSystem.current.Click(GameObject.Find("GameHud/DebugPanel/ButtonShow"));
+            UnityEngine.Object.FindObjectOfType<DebugPanel>().ShowPanel();
             Assert.True(EventSystem.current.Click(GameObject.Find("DebugPanel/Panel/" + name)));
         }
 

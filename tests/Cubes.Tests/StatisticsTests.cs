@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DRARITEC.Cubes.DebugConsole;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -15,7 +16,8 @@ namespace Cubes.Tests
         {
             StartGame();
             Host.RunSeconds(6f);
-            foreach (var button in new[] { "GameHud/DebugPanel/ButtonShow", "DebugPanel/Panel/ButtonCompleteTutorial", "DebugPanel/Panel/ButtonUnlockAll" })
+            Object.FindObjectOfType<DebugPanel>().ShowPanel();
+            foreach (var button in new[] { "DebugPanel/Panel/ButtonCompleteTutorial", "DebugPanel/Panel/ButtonUnlockAll" })
                 Assert.True(EventSystem.current.Click(GameObject.Find(button)));
 
             Restart();
