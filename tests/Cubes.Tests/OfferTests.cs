@@ -50,9 +50,12 @@ namespace Cubes.Tests
             Assert.Equal(PurchaseItemStates.Purchasable, PurchaseInfoProvider.Instance.GetPurchaseItemState("CUB003_GREEN"));
         }
         [Fact]
-        public void RestoreOnTheStandInRestoresNothing()
+        public void SettingsRestoreButtonRestoresNothingOnTheStandIn()
         {
-            Object.FindObjectOfType<InappController>().Restore();
+            EventSystem.current.Click(GameObject.Find("MenuPanel/Root/ButtonSettings"));
+            Object.FindObjectOfType<ParentControlWindow>().OnSuccess();
+            Host.Frame();
+            Assert.True(EventSystem.current.Click(GameObject.Find("SettingsWindow/ButtonRestore")));
             Host.RunFrames(3);
 
             Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == Localization.Get("RESTORE_INAPP_SUCCESS"));

@@ -1,7 +1,10 @@
 /*
  * The settings window, opened from the menu once the parental gate is passed. Its mirror button flips
- * the HUD left to right (GameHud keeps the choice in PlayerPrefs).
+ * the HUD left to right (GameHud keeps the choice in PlayerPrefs); its restore button has
+ * InappController restore what was bought before.
  */
+using DRARITEC.Cubes.Purchases;
+using UnityDI;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,6 +15,9 @@ namespace DRARITEC.Cubes.UI
         [SerializeField]
         private Button _buttonMirror;
 
+        [Dependency]
+        public InappController InappController { get; private set; }
+
         public override void Start()
         {
             base.Start();
@@ -20,6 +26,11 @@ namespace DRARITEC.Cubes.UI
                 var hud = (GameHud)UiController.GetWindow(typeof(GameHud));
                 hud.RevertX(!hud.IsGameHudReverted);
             });
+        }
+
+        public void Restore()
+        {
+            InappController.Restore();
         }
     }
 }
