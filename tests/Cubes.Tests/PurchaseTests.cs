@@ -95,6 +95,18 @@ namespace Cubes.Tests
             Assert.False(_inapp.IsProductPurchased("pack_sand"));
         }
 
+        [Fact]
+        public void ASubscriptionReceiptArrivingUnboughtStartsNoFreshTerm()
+        {
+            SetStorePaid();
+
+            // As the store replays an earlier receipt, or restores one from another device.
+            ((IStoreListener)IAPManager.Instance).ProcessPurchase(new PurchaseEventArgs(PaidStore.NewProduct("subscription_month", "old-receipt")));
+
+            Assert.False(_inapp.IsProductPurchased("subscription_month"));
+            Assert.False(PurchaseInfoProvider.Instance.IsSubscriptionPurchased);
+        }
+
         /// <summary>Hands the purchase manager a store double that takes every payment, as Unity hands a listener its store.</summary>
         internal static void SetStorePaid()
         {
@@ -136,7 +148,7 @@ namespace Cubes.Tests
             {
             }
 
-            private static Product NewProduct(string id, string receipt) =>
+            internal static Product NewProduct(string id, string receipt) =>
                 new Product(new ProductDefinition(id, UnityEngine.Purchasing.ProductType.NonConsumable), new ProductMetadata("$1", id, "", "USD", 1m), receipt);
         }
     }

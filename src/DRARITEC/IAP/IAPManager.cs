@@ -123,15 +123,18 @@ namespace DRARITEC.IAP
         {
             var product = FindProduct(e.purchasedProduct);
             product.StoreProduct = e.purchasedProduct;
-            _storage.ProductPurchased(product);
+            // A product that arrives while it is being bought gets its purchase date and finishes the
+            // purchase; any other one (restored or bought earlier) is reported as a change of ownership.
+            var isBought = PurchaseInProgress && product == _pendingProduct;
+            if (isBought)
+            {
+                _storage.ProductPurchased(product);
+            }
             if (product.ProductType == ProductType.Consumable)
             {
                 _storage.ProductConsumed(product);
             }
 
-            // A product that arrives while it is being bought finishes the purchase; any other one
-            // (restored or bought earlier) is reported as a change of ownership.
-            var isBought = PurchaseInProgress && product == _pendingProduct;
             SyncAndReportChanges(isBought ? product : null);
             if (isBought)
             {
