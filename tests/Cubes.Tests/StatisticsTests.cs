@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using DRARITEC.Cubes.Config;
 using DRARITEC.Cubes.DebugConsole;
+using DRARITEC.Save;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -24,6 +26,23 @@ namespace Cubes.Tests
             Assert.Single(_log, "AppMetrica: event Combination {\"All\": \"first\"}");
             Restart();
             Assert.DoesNotContain("AppMetrica: event Combination {\"All\": \"first\"}", _log);
+        }
+
+        [Fact]
+        public void AFreshStartReportsNoPackAndTheSandPackOwnedIsReportedAsSand()
+        {
+            Restart();
+            Assert.DoesNotContain(_log, l => l.StartsWith("AppMetrica: event Combination {\"All\""));
+
+            var progress = Object.FindObjectOfType<PlayerProgress>();
+            progress.CompleteTutorialStep("StepComplete");
+            foreach (var id in Resources.Load<ConfigProductObjectsPack>("Config/Products/PackSand").ObjectIds)
+                progress.AddNewAvalibleElement(id);
+            progress.Save();
+            Restart();
+
+            Assert.Contains("AppMetrica: event Combination {\"All\": \"sand\"}", _log);
+            Assert.DoesNotContain("AppMetrica: event Combination {\"All\": \"ice\"}", _log);
         }
 
         private void Restart()
