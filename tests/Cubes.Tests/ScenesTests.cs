@@ -170,7 +170,7 @@ namespace Cubes.Tests
         }
 
         [Fact]
-        public void SkipIsRefusedOnTheFirstViewingOnly()
+        public void SkipIsRefusedOnTheFirstViewingOnlyThenLeadsBackWithTheCallback()
         {
             GameTest.StartGame();
             Host.RunSeconds(6f);
@@ -183,12 +183,14 @@ namespace Cubes.Tests
             Host.RunSeconds(7f);
             Assert.Equal(1, PlayerPrefs.GetInt("Outro", 0));
 
-            DebugButton("ButtonLaunchOutro");
+            var completed = false;
+            UnityEngine.Object.FindObjectOfType<IntroOutroController>().LaunchOutro(null, () => completed = true);
             Host.RunFrames(4);
             Assert.Equal("Outro", Active);
             EventSystem.current.Click(GameObject.Find("ViewIntroOutro/Skip"));
             Host.RunSeconds(4f);
-            Assert.NotEqual("Outro", Active);
+            Assert.Equal("Game", Active);
+            Assert.True(completed);
         }
 
         private static void DebugButton(string name)

@@ -60,6 +60,8 @@ namespace DRARITEC.Cubes
             new[] { typeof(MarketController) },
             new[] { typeof(NetLogger) },
             new[] { typeof(PlayerProgress) },
+            // The controller that launches a cutscene completes it in the cutscene's scene.
+            new[] { typeof(IntroOutroController) },
         };
 
         // What the game scenes' code expects to find.
@@ -69,7 +71,6 @@ namespace DRARITEC.Cubes
             new[] { typeof(PurchaseSuccessHandler) },
             new[] { typeof(StatisticCubeInfo) },
             new[] { typeof(MusicController) },
-            new[] { typeof(IntroOutroController) },
             new[] { typeof(HapticFeedbackManager) },
             new[] { typeof(EventSystem) },
         };
@@ -119,7 +120,6 @@ namespace DRARITEC.Cubes
 
         private static readonly Type[][] IntroOutro =
         {
-            new[] { typeof(IntroOutroController) },
             new[] { typeof(EndAnimationDetector), typeof(Animator) },
             new[] { typeof(ViewIntroOutro) },
             new[] { typeof(EventSystem) },
