@@ -128,7 +128,9 @@ namespace Cubes.Tests
         {
             StartGame();
             DragIcon(Icon("CUB001_RED"), Cell);
-            Tap(Object.FindObjectOfType<DRARITEC.Cubes.Marker.MarkerController>().transform.Find("Ufo").gameObject);
+            var ufo = Object.FindObjectOfType<DRARITEC.Cubes.Marker.MarkerController>().transform.Find("Ufo").gameObject;
+            Assert.True(Screen(ufo.transform.position).y < UnityEngine.Screen.height && EventSystem.current.ObjectAt(Screen(ufo.transform.position)) == null); // on the screen, under no HUD
+            Tap(ufo);
             Host.RunSeconds(5f);
             Assert.Empty(Pieces("CUB001_RED"));
 
