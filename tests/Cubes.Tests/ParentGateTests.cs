@@ -18,7 +18,7 @@ namespace Cubes.Tests
         // The settings button of the side menu opens the gate; returns the gate's shape buttons, the asked one first.
         private static (GameObject right, GameObject wrong) OpenGateFromMenu()
         {
-            EventSystem.current.Click(GameObject.Find("MenuPanel/Root/ButtonSettings"));
+            EventSystem.current.Click(GameObject.Find("MenuPanel/RightEdge/Root/ButtonSettings"));
             var gate = Object.FindObjectOfType<ParentControlWindow>();
             var question = (string)typeof(ParentControlWindow).GetField("_question", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gate);
             var other = ((int.Parse(question) + 1) % 3).ToString();
@@ -66,19 +66,23 @@ namespace Cubes.Tests
         [Fact]
         public void SideMenuSlidesOutAndItsScreenshotAndPhotoButtonsSaveTheScreen()
         {
-            var root = (RectTransform)GameObject.Find("MenuPanel/Root").transform;
-            Assert.False(GameObject.Find("MenuPanel/Root/ButtonMissions")); // before the tutorial's end
-            Assert.False(GameObject.Find("MenuPanel/Root/ButtonAr")); // ARHelper: no AR
+            var settings = GameObject.Find("MenuPanel/RightEdge/Root/ButtonSettings");
+            Assert.True(EventSystem.ScreenPointOf(settings).x > Screen.width); // hidden off the screen
+            Assert.False(GameObject.Find("MenuPanel/RightEdge/Root/ButtonMissions")); // before the tutorial's end
+            Assert.False(GameObject.Find("MenuPanel/RightEdge/Root/ButtonAr")); // ARHelper: no AR
 
             EventSystem.current.Click(GameObject.Find("MenuPanel/ButtonMenu"));
             Host.RunSeconds(0.5f);
-            Assert.True(root.anchoredPosition.x < 680f);
-            EventSystem.current.Click(GameObject.Find("MenuPanel/Root/ButtonScreenshot"));
-            EventSystem.current.Click(GameObject.Find("MenuPanel/Root/ButtonPhoto"));
+            Assert.True(EventSystem.ScreenPointOf(settings).x < Screen.width);
+            EventSystem.current.Click(GameObject.Find("MenuPanel/RightEdge/Root/ButtonScreenshot"));
+            EventSystem.current.Click(GameObject.Find("MenuPanel/RightEdge/Root/ButtonPhoto"));
             Host.RunFrames(3);
 
             Assert.Single(Directory.GetFiles(DataPath, "ScreenShot *.png"));
             Assert.Single(Directory.GetFiles(Path.Combine(DataPath, "Gallery"), "*.png", SearchOption.AllDirectories));
+            EventSystem.current.Click(GameObject.Find("MenuPanel/ButtonMenu"));
+            Host.RunSeconds(0.5f);
+            Assert.True(EventSystem.ScreenPointOf(settings).x > Screen.width);
         }
     }
 }
