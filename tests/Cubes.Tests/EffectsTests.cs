@@ -39,6 +39,8 @@ namespace Cubes.Tests
             Assert.True(night.IsPlaying);
             Assert.True(button.gameObject.activeSelf);
             Assert.InRange(fill.fillAmount, 0.01f, 0.99f);
+            Vector2 point = EventSystem.ScreenPointOf(button.gameObject);
+            Assert.True(new Rect(0, 0, Screen.width, Screen.height).Contains(point) && EventSystem.current.ObjectAt(point) == button.gameObject); // on the screen, uncovered
 
             EventSystem.current.Click(button.gameObject);
             Host.RunFrames(2);
