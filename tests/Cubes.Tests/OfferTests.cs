@@ -52,7 +52,7 @@ namespace Cubes.Tests
         [Fact]
         public void SettingsRestoreButtonRestoresNothingOnTheStandIn()
         {
-            EventSystem.current.Click(GameObject.Find("MenuPanel/Root/ButtonSettings"));
+            EventSystem.current.Click(GameObject.Find("MenuPanel/RightEdge/Root/ButtonSettings"));
             Object.FindObjectOfType<ParentControlWindow>().OnSuccess();
             Host.Frame();
             Assert.True(EventSystem.current.Click(GameObject.Find("SettingsWindow/ButtonRestore")));
