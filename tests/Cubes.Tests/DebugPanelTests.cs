@@ -3,6 +3,7 @@ using DRARITEC.Cubes.Config;
 using DRARITEC.Cubes.DebugConsole;
 using DRARITEC.Cubes.Game;
 using DRARITEC.Save;
+using DRARITEC.UI.Panel;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -40,6 +41,17 @@ namespace Cubes.Tests
             Click("ButtonUnloclAllBorderLevel");
             Host.RunSeconds(1f);
             Assert.Equal(border.MaxExpanseValue, border.CurrentExpanseValue);
+        }
+
+        [Fact]
+        public void ACategoryButtonUnlocksItsCategory()
+        {
+            var progress = Object.FindObjectOfType<PlayerProgress>();
+            Assert.False(progress.IsCategoryAvailable(ElementTypes.Effects));
+
+            Click("OpenCategoryPanel/ButtonCategory10");
+
+            Assert.True(progress.IsCategoryAvailable(ElementTypes.Effects));
         }
     }
 }

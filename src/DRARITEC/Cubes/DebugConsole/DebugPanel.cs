@@ -80,9 +80,9 @@ namespace DRARITEC.Cubes.DebugConsole
         public override void Awake()
         {
             base.Awake();
+            InitOpenCategoryPanel();
             Panel.SetActive(false);
             
-            InitOpenCategoryPanel();
             InitButtons();
         }
 
