@@ -13,6 +13,7 @@
 //   text PATH            prints the texts shown on the object at PATH and its children (what the player reads)
 //   key NAME             a key pressed for one frame (KeyCode name: Escape, Space, F, ...)
 //   webview MESSAGE      the web view (GameObject "WebView") receives the page message
+//   pause S              the application goes to the background for S seconds (no frames run, as on a device) and comes back
 //   quit                 the application quits (the game saves) and the program ends
 // A target T is a GameObject path (GameObject.Find), a world point x,y,z or a screen point @x,y (pixels from the
 // bottom left). A path's last name may end in #N: the N-th active object of that name (Icon(Clone)#3). Lines
@@ -109,6 +110,12 @@ namespace Play
                     break;
                 case "webview":
                     Find("WebView").GetComponent<UniWebView>().ReceiveMessage(string.Join(" ", a.Skip(1)));
+                    Host.Frame();
+                    break;
+                case "pause":
+                    Host.Pause(true);
+                    System.Threading.Thread.Sleep((int)(Number(a[1]) * 1000));
+                    Host.Pause(false);
                     Host.Frame();
                     break;
                 case "quit":

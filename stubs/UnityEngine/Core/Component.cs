@@ -76,7 +76,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Gets Unity's messages by name (public or private): Awake, OnEnable, Start, Update, LateUpdate,
-    /// OnDisable, OnDestroy, OnApplicationQuit; see Engine for the order.
+    /// OnDisable, OnDestroy, OnApplicationPause/Focus/Quit; see Engine for the order.
     /// </summary>
     public class MonoBehaviour : Behaviour
     {

@@ -145,7 +145,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>OnApplicationQuit to every woken MonoBehaviour on an active object.</summary>
+        /// <summary>OnApplicationPause/Focus/Quit to every woken MonoBehaviour on an active object.</summary>
         internal static void BroadcastApplication(string message, object arg)
         {
             foreach (MonoBehaviour mb in Behaviours.ToList())

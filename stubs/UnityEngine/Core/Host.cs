@@ -93,5 +93,20 @@ namespace UnityEngine
             Engine.BroadcastApplication("OnApplicationQuit", null);
             PlayerPrefs.Save();
         }
+
+        /// <summary>The application goes to the background (true) or comes back: OnApplicationFocus and OnApplicationPause.</summary>
+        public static void Pause(bool paused)
+        {
+            if (paused)
+            {
+                Engine.BroadcastApplication("OnApplicationFocus", false);
+                Engine.BroadcastApplication("OnApplicationPause", true);
+            }
+            else
+            {
+                Engine.BroadcastApplication("OnApplicationPause", false);
+                Engine.BroadcastApplication("OnApplicationFocus", true);
+            }
+        }
     }
 }
