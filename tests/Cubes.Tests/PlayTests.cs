@@ -49,6 +49,20 @@ namespace Cubes.Tests
         }
 
         [Fact]
+        public void GoingToTheBackgroundSavesTheBoardForAStartAfterTheGameIsEndedThere()
+        {
+            StartGame();
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(5f);
+            System.IO.File.Delete(System.IO.Path.Combine(DataPath, "prefs.json")); // only the background's save can bring the piece back
+
+            Host.Pause(true);
+            Restart(false); // ended in the background: no quit
+
+            Assert.Single(Pieces("CUB001_RED"));
+        }
+
+        [Fact]
         public void ElementDroppedOnItsRecipePartnerCraftsTheResultUnlocksItAndOpensThePopUp()
         {
             StartGame();
@@ -271,10 +285,11 @@ namespace Cubes.Tests
             return Object.FindObjectOfType<GameController>().DragObjects.Where(d => d.Id == id).ToArray();
         }
 
-        /// <summary>The application quits (the game saves) and starts again on the same data folder.</summary>
-        private void Restart()
+        /// <summary>The application quits (the game saves), or else is ended with no message, and starts again on the same data folder.</summary>
+        private void Restart(bool quit = true)
         {
-            Host.Quit();
+            if (quit)
+                Host.Quit();
             Host.Reset();
             Host.Init(null, DataPath);
             Application.logMessageReceived += Log; // Host.Reset lets go of the handlers
