@@ -40,7 +40,6 @@ namespace DRARITEC
         
         public void LoadScene(string scene)
         {
-            SceneChanging();
             _loadSceneMode = LoadSceneMode.Single;
             LoadScene(scene, _loadSceneMode);
         }

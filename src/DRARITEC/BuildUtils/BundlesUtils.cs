@@ -46,7 +46,7 @@ namespace DRARITEC.BuildUtils
                         return "pc";
 
                     default:
-                        throw new NotSupportedException("platform=" + Application.platform);
+                        throw new NotSupportedException("platform=" + platform);
                 }
             }
 

@@ -13,7 +13,7 @@ namespace DRARITEC.Unity {
                 return;
             }
 
-            _materialCopy = new Material(_renderer.material);
+            _materialCopy = new Material(_renderer.sharedMaterial);
             _renderer.material = _materialCopy;
         }
         

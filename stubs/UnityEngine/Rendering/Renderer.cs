@@ -31,6 +31,9 @@ namespace UnityEngine
                 _ownMaterial = true;
             }
         }
+
+        // The material as it was set, not copied.
+        public Material sharedMaterial => m_Material;
     }
 
     public class MeshRenderer : Renderer

@@ -133,9 +133,9 @@ namespace DRARITEC.Cubes.DebugConsole
 
         void UpdateFpsCounter()
         {
+            deltaTime += (Time.unscaledDeltaTime - deltaTime) * 0.1f;
             if (Time.unscaledTime > lastTime + 0.5f)
             {
-                deltaTime += (Time.unscaledDeltaTime - deltaTime) * 0.1f;
                 float msec = deltaTime * 1000.0f;
                 float fps = 1.0f / deltaTime;
 

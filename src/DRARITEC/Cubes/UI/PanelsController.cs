@@ -413,7 +413,7 @@ namespace DRARITEC.Cubes.UI
 			var focusDistance = focusIndex - countToShowOnScreen / 2;
 			
 			focusDistance = Mathf.Clamp(focusDistance, 0, scrollDistance);
-			var targetNormalizedposition = focusDistance / (float)scrollDistance;
+			var targetNormalizedposition = scrollDistance != 0 ? focusDistance / (float)scrollDistance : 0f;
 			
 			return targetNormalizedposition;
 		}

@@ -48,7 +48,7 @@ namespace DRARITEC.Cubes.UI
 		private void ShowRotateWithTouches() {
 			var topQuartaleX = Screen.width / 4;
 			var bottomQuartaleX = Screen.width * 3 / 4;
-			var leftQuartaleY = Screen.width / 4;
+			var leftQuartaleY = Screen.height / 4;
 			var rightQuartaleY = Screen.height * 3 / 4;
 
 			var tutorialWindow1 = GetTutorialWindow();
