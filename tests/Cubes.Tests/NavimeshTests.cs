@@ -46,5 +46,34 @@ namespace Cubes.Tests
             Host.Frame();
             Assert.Equal(new Vector3(5f, 0f, -2f), marker.position);
         }
+
+        [Fact]
+        public void AClickOnACellBorderPicksTheCellBeyondItAndOneOffTheGridIsIgnored()
+        {
+            var log = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (condition, stack, type) => log.Add(type + " " + condition);
+            var camera = new GameObject("Main Camera").AddComponent<Camera>();
+            camera.transform.position = new Vector3(0.5f, 10f, 0.2f);
+            camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            var ground = new GameObject("Ground").AddComponent<BoxCollider>();
+            ground.transform.localScale = new Vector3(1000f, 0.01f, 1000f);
+            var marker = new GameObject("Marker").transform;
+            var holder = new GameObject("Navimesh");
+            holder.SetActive(false);
+            Set(holder.AddComponent<NavimeshCreator>(), "_currentTransform", marker);
+            holder.SetActive(true);
+
+            Input.SetMouse(new Vector3(640f, 360f, 0f), true);
+            Host.Frame();
+            Assert.Equal(new Vector3(1f, 0f, 0f), marker.position);
+
+            Input.SetMouse(new Vector3(640f, 360f, 0f), false);
+            Host.Frame();
+            camera.transform.position = new Vector3(150f, 10f, 0.2f);
+            Input.SetMouse(new Vector3(640f, 360f, 0f), true);
+            Host.Frame();
+            Assert.Equal(new Vector3(1f, 0f, 0f), marker.position);
+            Assert.DoesNotContain(log, line => line.StartsWith("Exception"));
+        }
     }
 }
