@@ -30,6 +30,32 @@ namespace Cubes.Tests
         }
 
         [Fact]
+        public void RecipeIsFoundOnlyForItsOwnIngredientsNotForLongerIdsHoldingThem()
+        {
+            var holder = new GameObject("Recipes");
+            holder.SetActive(false);
+            var recipes = holder.AddComponent<RecipiesContainer>();
+            Set(recipes, "receipts", new TextAsset("receipts;FIREFLY;FIRE\nAIR;SPARK;SMOKE\n"));
+
+            holder.SetActive(true);
+
+            Assert.Equal("SMOKE", recipes.GetRecipeByIngredients("FIRE", "AIR").Result);
+        }
+
+        [Fact]
+        public void CellUnderTheTopLayerIsIntermediateAndATopLayerCellIsNot()
+        {
+            var grid = new Cell[2];
+            for (var y = 0; y < 2; y++)
+                grid[y] = new Cell(0, y, 0);
+            var cells = new GameObject("Cells").AddComponent<CellsContainer>();
+            cells.Init(grid, Vector3.zero, Vector3.one, new IntVector3(1, 2, 1));
+
+            Assert.True(cells.IsIntermediateCell(new IntVector3(0, 0, 0)));
+            Assert.False(cells.IsIntermediateCell(new IntVector3(0, 1, 0)));
+        }
+
+        [Fact]
         public void CellIndexAndWorldPositionMatch()
         {
             var cells = new GameObject("Cells").AddComponent<CellsContainer>();

@@ -77,7 +77,7 @@ namespace Cubes.Craft
 
         public RecipeTemplate GetRecipeByIngredients(string comp1, string comp2)
         {
-            var recipe = Recipes.FirstOrDefault(rec => (rec.Components[0].Contains(comp1) && rec.Components[1].Contains(comp2)) || (rec.Components[0].Contains(comp2) && rec.Components[1].Contains(comp1)));
+            var recipe = Recipes.FirstOrDefault(rec => (rec.Components[0] == comp1 && rec.Components[1] == comp2) || (rec.Components[0] == comp2 && rec.Components[1] == comp1));
             return recipe;
         }
 

@@ -102,7 +102,7 @@ namespace DRARITEC.Cubes.Cells
         public bool IsIntermediateCell(IntVector3 index)
         {
             var cell = this[index + IntVector3.Up];
-            return IsTopCell(cell.Index);
+            return cell != null && IsTopCell(cell.Index);
         }
         #endregion
     }
