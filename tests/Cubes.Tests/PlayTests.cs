@@ -106,6 +106,41 @@ namespace Cubes.Tests
         }
 
         [Fact]
+        public void ATreeDroppedWhileItsReactionSoundPlaysLeavesNoBubbleOnTheCube()
+        {
+            StartGame();
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(5f);
+            Restart();
+            var cube = (CubeEntity)Pieces("CUB001_RED").Single();
+            var sound = Resources.Load<ConfigReactions>("Config/ConfigReactions").GetReactionSound(DRARITEC.UI.Panel.ElementTypes.Trees, cube.Data.Temper);
+            var pine = Icon("TRE001_PINE");
+
+            DragIcon(pine, Elsewhere);
+            DRARITEC.Audio.SoundExtensions.Play(sound); // as the pine is let go
+            Host.RunSeconds(5f);
+
+            Assert.True(cube.Bubble == null);
+        }
+
+        [Fact]
+        public void APieceCarriedOntoAnotherAndTakenAgainLetsTheOtherGoBackWithoutAnError()
+        {
+            StartGame();
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(5f);
+            DragIcon(Icon("CUB001_RED"), Elsewhere);
+            Host.RunSeconds(5f);
+
+            Play.Program.Finger(Screen(Elsewhere), Screen(Cell), 0.5f, 0.5f); // the marker waits over the first piece
+            Host.RunSeconds(0.5f);
+            Play.Program.Finger(Screen(Cell), Screen(Elsewhere), 0.5f); // taken again before the craft
+            Host.RunSeconds(5f);
+
+            Assert.DoesNotContain(_log, line => line.Contains("tween callback"));
+        }
+
+        [Fact]
         public void ThreeCraftsOfTheSameResultBringADream()
         {
             StartGame();

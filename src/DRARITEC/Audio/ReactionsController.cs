@@ -112,16 +112,16 @@ namespace DRARITEC.Audio
 				return;
 			}
 
+			if (sound.IsPlaying())
+			{
+				return;
+			}
+
 			var reactionBubble = Instantiate(bubblePrefab, reactionCube.transform.position, Quaternion.identity);
 			reactionCube.Bubble = reactionBubble;
 
 			FaceCameraController.AddObject(reactionBubble.transform);
 			reactionCube.BecomeHappy();
-
-			if (sound.IsPlaying())
-			{
-				return;
-			}
 
 			_reactionIsPlaying = true;
 			sound.PlaySoundAndWaitUntilFinished(() =>

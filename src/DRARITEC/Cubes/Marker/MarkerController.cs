@@ -413,7 +413,8 @@ namespace DRARITEC.Cubes.Marker
             TweenerMoveDragObject2 = _currentDragObject2.transform.DOMove(_currentDragObject2StartPosition, duration);
             TweenerScaleDragObject2 = _currentDragObject2.transform.DOScale(Vector3.one, duration)
                                                          .OnComplete(() => { _currentDragObject2 = null;})
-                                                         .OnKill(() => { _currentDragObject2.transform.position = _currentDragObject2StartPosition;
+                                                         .OnKill(() => { if (!_currentDragObject2) return;
+                                                                         _currentDragObject2.transform.position = _currentDragObject2StartPosition;
                                                                          _currentDragObject2.transform.localScale = Vector3.one;
                                                                          _currentDragObject2 = null; });
         }
