@@ -26,7 +26,7 @@ public class FogController : MonoBehaviour
     private void OnEnable()
     {
         RenderSettings.fogMode = FogMode.Linear;
-        RenderSettings.fog = false;
+        RenderSettings.fog = true;
         _PreviousFogColor = RenderSettings.fogColor;
         _PreviousFogStart = RenderSettings.fogStartDistance;
         _PreviousFogEnd = RenderSettings.fogEndDistance;

@@ -75,6 +75,44 @@ namespace Cubes.Tests
         }
 
         [Fact]
+        public void ACloudRestartedAtOnceEndsAgainWhenItPassesTheFarBoundary()
+        {
+            var cloud = new GameObject("Cloud").AddComponent<Cloud>();
+            var animator = cloud.gameObject.AddComponent<Animator>();
+            var max = new GameObject("Max").transform;
+            max.position = new Vector3(0f, 0f, 1f);
+            var min = new GameObject("Min").transform;
+            min.position = new Vector3(0f, 0f, -1f);
+            var center = new GameObject("Center").transform;
+            center.position = new Vector3(100f, 0f, 100f);
+            cloud.transform.rotation = Quaternion.Euler(90f, 0f, 0f); // drifts along z
+            cloud.speed = 1f;
+            cloud.Init(max, min, center);
+
+            cloud.DestroyThisCloud(false, true);
+            Host.RunSeconds(3f);
+
+            Assert.True(animator.GetBool("End"));
+        }
+
+        [Fact]
+        public void FogTurnsOnAndFadesToItsTargetOnceItsChangeIsSet()
+        {
+            var holder = new GameObject("Fog");
+            holder.SetActive(false);
+            var fog = holder.AddComponent<FogController>();
+            Set(fog, "_FogColor", Color.red);
+            holder.SetActive(true);
+            Host.Frame();
+
+            Set(fog, "_ChangeFog", true);
+            Host.RunSeconds(1f);
+
+            Assert.True(RenderSettings.fog);
+            Assert.Equal(Color.red, RenderSettings.fogColor);
+        }
+
+        [Fact]
         public void TheRainbowShowsTheOneForTheBorderLevelAndTheSandstormMovesOverTheCells()
         {
             Object.FindObjectOfType<GroundBorderManager>().IncreaseBorderLevel(1);

@@ -59,6 +59,9 @@ namespace DRARITEC.Cubes.Game
         public void DestroyThisCloud(bool destroyAbroad, bool isInstant)
         {
             isDestroyAbroad = destroyAbroad;
+            // Blocks the bounds check from triggering the end again on every frame while the End
+            // animation plays; an instant restart clears it again.
+            isStop = true;
             if (!isInstant)
             {
                 _animator.SetTrigger("End");
@@ -67,10 +70,6 @@ namespace DRARITEC.Cubes.Game
             {
                 StopAnimation();
             }
-
-            // Blocks the bounds check from triggering the end again on every frame while the End
-            // animation plays.
-            isStop = true;
         }
 
         public void UpdateBorder(bool destroyAbroad, bool isInstant)
