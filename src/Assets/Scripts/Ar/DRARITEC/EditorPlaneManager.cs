@@ -27,7 +27,9 @@ namespace Assets.Scripts.Ar.DRARITEC
 
         public void Start()
         {
+#if !UNITY_EDITOR
             Destroy(gameObject);
+#endif
         }
 
         public void FindPlaneNow()
