@@ -63,15 +63,18 @@ namespace Assets.Scripts.Ar
         }
 
         /// <summary>
-        /// Shows either the placeholder or the start button, never both. Enabling starts a new
-        /// arrow sequence and disabling completes the current one.
+        /// Shows either the placeholder or the start button, never both. Enabling replaces the
+        /// arrow sequence with a new one and disabling completes the current one.
         /// </summary>
         public void EnableStartButton(bool enable)
         {
             TutorialPlaceHolder.SetActive(!enable);
             _startButton.gameObject.SetActive(enable);
             if (enable)
+            {
+                _tutorialTargetTween.Kill();
                 InitTutorialArrow();
+            }
             else
                 _tutorialTargetTween.Complete();
         }

@@ -34,7 +34,7 @@ namespace DRARITEC.Cubes.Config
         {
             foreach (var category in CategoryDataContainer.elements)
             {
-                var result = category.Icons.elements.FirstOrDefault(ic => ic.PrefabName.Contains(prefabName));
+                var result = category.Icons.elements.FirstOrDefault(ic => ic.PrefabName == prefabName);
                 if (result != null)
                     return result;
             }

@@ -44,7 +44,7 @@ namespace DRARITEC.Cubes.Environment.Effects
         {
             if (_state == EffectState.InStoppingProccess)
             {
-                int count = _particleSystems.Sum(item => item.particleCount);
+                int count = _particleSystems.Sum(item => item ? item.particleCount : 0);
                 if(count <= 0)
                 {
                     _state = EffectState.Stoped;
