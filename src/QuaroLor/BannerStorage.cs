@@ -157,7 +157,7 @@ namespace QuaroLor
             {
                 if (i++ > 0)
                     sb.Append(",");
-                sb.Append(bannerInfo.Id).Append(":").Append(bannerInfo.ShowTimestamp);
+                sb.Append(JsonConvert.ToString(bannerInfo.Id)).Append(":").Append(bannerInfo.ShowTimestamp);
             }
             sb.Append("}");
             PlayerPrefs.SetString(ShowCounterKey, sb.ToString());

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using QuaroLor;
 using UnityEngine;
@@ -71,6 +73,21 @@ namespace Cubes.Tests
             EventSystem.current.Click(view.transform.Find("Close").gameObject);
 
             RunUntil(() => Sent("view") && Sent("viewed"));
+        }
+
+        [Fact]
+        public void ShowTimesSavedWithHyphenatedIdsLetTheNextStartDownloadThePictures()
+        {
+            ShowBanner();
+            Host.Reset();
+            Host.Init(null, DataPath);
+            new GameObject("Canvas").AddComponent<Canvas>();
+            new GameObject("EventSystem").AddComponent<EventSystem>();
+            var cache = (string)typeof(QuaroLorMain).Assembly.GetType("QuaroLor.PictureCache").GetField("CacheFolder", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            foreach (string file in Directory.GetFiles(cache))
+                File.Delete(file);
+
+            ShowBanner();
         }
 
         public new void Dispose()
