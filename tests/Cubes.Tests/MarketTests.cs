@@ -78,6 +78,25 @@ namespace Cubes.Tests
             Assert.Contains("Application.OpenURL: market://details?id=com.example.book", _log);
         }
 
+        [Fact]
+        public void ALinkOpensTheStoreOnlyOnceTheParentalControlIsPassed()
+        {
+            ButtonTestMarket button = StartMarket();
+            var market = Object.FindObjectOfType<DRARITEC.Market.MarketController>();
+            Set(market, "NeedParentalControl", null); // without the test button's pass-through
+            bool asked = false;
+            market.NeedParentalControl += () => asked = true;
+
+            button.Click();
+            GameObject.Find("WebView").GetComponent<UniWebView>().ReceiveMessage("uniwebview://com.example.book");
+            Host.Frame();
+            Assert.True(asked);
+            Assert.DoesNotContain(_log, l => l.StartsWith("Application.OpenURL"));
+
+            market.OnParentalControlPassed();
+            Assert.Contains("Application.OpenURL: market://details?id=com.example.book", _log);
+        }
+
         public new void Dispose()
         {
             Application.logMessageReceived -= OnLog;

@@ -76,7 +76,8 @@ namespace DRARITEC.Market
 
         private void OnClickOnLink(string url)
         {
-            OpenMarketURL(url);
+            _deferredMarketLink = url;
+            MarketController.ShowParentControl();
             CloseWebView();
         }
 
