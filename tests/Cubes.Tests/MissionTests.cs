@@ -61,6 +61,18 @@ namespace Cubes.Tests
         }
 
         [Fact]
+        public void CompletingAPartKeepsTheLastPortalTimeForTheNextStart()
+        {
+            _missions.OnCraft(Piece(_config.Missions[0].MissionParts[0].TargetId), false).Subscribe();
+
+            Host.Init(null, DataPath);
+            var reloaded = new ProgressMissions();
+            reloaded.Load();
+            Assert.NotEqual(System.DateTime.MinValue, reloaded.LastPortalTime);
+            Assert.Equal(_progress.LastPortalTime, reloaded.LastPortalTime);
+        }
+
+        [Fact]
         public void CraftingAnotherPieceCompletesNothing()
         {
             _missions.OnCraft(Piece("CUB002_BLUE"), true).Subscribe();

@@ -10,17 +10,17 @@ namespace DRARITEC.Save
         private List<string> _missionsCompleted = new List<string>();
 
         [SerializeField]
-        private DateTime _lastPortalTime = DateTime.MinValue;
+        private long _lastPortalTime = DateTime.MinValue.ToBinary();
 
         protected override string Key => "ProgressMissions";
 
 
         public DateTime LastPortalTime
         {
-            get => _lastPortalTime;
+            get => DateTime.FromBinary(_lastPortalTime);
             set
             {
-                _lastPortalTime = value;
+                _lastPortalTime = value.ToBinary();
                 Save();
             }
         }
