@@ -34,11 +34,11 @@ namespace Statistics
             object obj = values.Last().ToString();
             for (int i = values.Length - 2; i >= 0; i--)
             {
-                Dictionary<string, string> dictionary= new Dictionary<string, string>()
+                Dictionary<string, object> dictionary= new Dictionary<string, object>()
                 {
                     {
                         values[i].ToString(),
-                        obj.ToString()
+                        obj
                     }
                 };
                 obj = dictionary;

@@ -3,6 +3,7 @@ using System.Linq;
 using DRARITEC.Cubes.Config;
 using DRARITEC.Cubes.DebugConsole;
 using DRARITEC.Save;
+using Statistics;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -43,6 +44,16 @@ namespace Cubes.Tests
 
             Assert.Contains("AppMetrica: event Combination {\"All\": \"sand\"}", _log);
             Assert.DoesNotContain("AppMetrica: event Combination {\"All\": \"ice\"}", _log);
+        }
+
+        [Fact]
+        public void ThreeEventValuesAreNestedEachInTheOneBefore()
+        {
+            Application.logMessageReceived += (condition, stack, type) => _log.Add(condition);
+
+            StatisticsSender.SendEvent(StatisticsEventType.Offer, StatisticsEventkey.Buy, StatisticsEventData.menu, StatisticsEventData.subscribe, StatisticsEventData.sand);
+
+            Assert.Contains("AppMetrica: event Offer {\"Buy\": {\"menu\": {\"subscribe\": \"sand\"}}}", _log);
         }
 
         private void Restart()
