@@ -63,10 +63,10 @@ namespace QuaroLor
 
         private static FrequencySettings ParseFrequencySettings(string json)
         {
-            var jsonObj = JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
             var ans = new FrequencySettings();
             try
             {
+                var jsonObj = JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
                 ans.Enabled = Convert.ToBoolean(jsonObj["status"]);
                 ans.IntervalBetweenBanners = Convert.ToInt32(jsonObj["frequence_banner_time"]);
                 ans.MaxBannersPerSession = Convert.ToInt32(jsonObj["frequence_banner_session"]);
@@ -75,9 +75,9 @@ namespace QuaroLor
                 ans.IntervalBetweenExternals = Convert.ToInt32(jsonObj["frequence_other_time"]);
                 ans.MaxExternalsPerSession = Convert.ToInt32(jsonObj["frequence_other_session"]);
             }
-            catch (KeyNotFoundException)
+            catch (Exception e)
             {
-                Debug.LogError("[Banner] Can't parse frequence request! Key not found.");
+                Debug.LogError("[Banner] Can't parse frequence request! " + e.Message);
             }
             return ans;
         }

@@ -90,6 +90,22 @@ namespace Cubes.Tests
             ShowBanner();
         }
 
+        [Fact]
+        public void ANonNumericFrequencyValueKeepsTheValuesBeforeIt()
+        {
+            string file = Path.Combine(AppContext.BaseDirectory, "data", "ad.banners.example", "api", "v1", "frequence");
+            string reply = File.ReadAllText(file);
+            File.WriteAllText(file, reply.Replace("\"frequence_other_session\": 1", "\"frequence_other_session\": \"one\""));
+            try
+            {
+                ShowBanner();
+            }
+            finally
+            {
+                File.WriteAllText(file, reply);
+            }
+        }
+
         public new void Dispose()
         {
             Application.logMessageReceived -= OnLog;
