@@ -29,6 +29,7 @@ namespace DRARITEC.Cubes.Video
             _player.clip = vc;
             _player.Play();
 
+            _player.loopPointReached -= VideoComplete;
             _player.loopPointReached += VideoComplete;
         }
 
