@@ -69,13 +69,14 @@ namespace QuaroLor
                     Debug.LogWarning("[Banner] Can't download picture: " + wwwPic.error);
                     continue;
                 }
-                if (wwwPic.texture == null)
+                var texture = wwwPic.texture;
+                if (texture == null)
                 {
                     Debug.LogWarning("[Banner] Picture was downloaded but is null");
                     continue;
                 }
                 Debug.Log("[Banner] Picture successfully downloaded");
-                PictureCache.PutTextureWithFilename(bannerInfo.ImageFilename, wwwPic.texture);
+                PictureCache.PutTextureWithFilename(bannerInfo.ImageFilename, texture);
             }
         }
 

@@ -83,12 +83,12 @@ namespace Statistics
             firstSandComplete = PlayerPrefs.GetInt(firstSandCompleteName);
             sandIceComplete = PlayerPrefs.GetInt(sandIceCompleteName);
             allComplete = PlayerPrefs.GetInt(allCompleteName);
+            checkAllTriggers = new []{pack1ComboComplete,pack2ComboComplete,pack3ComboComplete,firstIceComplete,firstSandComplete,sandIceComplete};
         }
         //инициализация статы 
         private void InitCubeStats()
         {
             AllCubesList = new List<DragElementData>();
-            checkAllTriggers = new []{pack1ComboComplete,pack2ComboComplete,pack3ComboComplete,firstIceComplete,firstSandComplete,sandIceComplete};
             AllCubesList = GlobalConfig.GetDragElementDatasByType(ElementTypes.Cubes); //Не содержит + и =
             
             GetPremiumPacks();
@@ -244,6 +244,7 @@ namespace Statistics
         
         private void CheckAllComplete()
         {
+            LoadTriggers();
             if (allComplete != 1)
             {
                 foreach (var trigger in checkAllTriggers)
