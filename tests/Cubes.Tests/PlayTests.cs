@@ -281,6 +281,23 @@ namespace Cubes.Tests
         }
 
         [Fact]
+        public void ClearAllObjectsTakesThePiecesAwayAndTheGroundStaysOnTheBoardsList()
+        {
+            StartGame();
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(5f);
+            Object.FindObjectOfType<DebugPanel>().ShowPanel();
+
+            Assert.True(EventSystem.current.Click(GameObject.Find("DebugPanel/Panel/ButtonClearAllObjects")));
+            Host.Frame();
+
+            Assert.Empty(Pieces("CUB001_RED"));
+            var ground = Object.FindObjectsOfType<TerrainEntity>();
+            Assert.NotEmpty(ground);
+            Assert.All(ground, t => Assert.Contains(t, Object.FindObjectOfType<GameController>().DragObjects));
+        }
+
+        [Fact]
         public void CategoryWheelShowsLockedCategoriesSnapsAfterADragAndAClickFocusesAndOpensItsPanel()
         {
             StartGame();

@@ -110,8 +110,8 @@ namespace DRARITEC.Cubes.Game
         }
 
         /// <summary>
-        /// Destroys every non-terrain piece found by a scene search rather than from the list, yet
-        /// clears the whole list, terrain entries included.
+        /// Destroys every non-terrain piece found by a scene search rather than from the list, and
+        /// takes the non-terrain entries out of the list; the terrain stays registered.
         /// </summary>
         public void ClearAllDragElements()
         {
@@ -121,7 +121,7 @@ namespace DRARITEC.Cubes.Game
             {
                 Destroy(drag.gameObject);
             });
-            _dragObjects.Clear();
+            _dragObjects.RemoveAll(bdo => bdo.ElementType != ElementTypes.Terrain);
         }
         
         public void OnRemoveDragObject(BaseDragObject dragObject)
