@@ -251,6 +251,34 @@ namespace Cubes.Tests
         }
 
         [Fact]
+        public void AnIconFlickedOffThePanelBringsNoPieceAlongWithTheNextOneCarriedFromTheBoard()
+        {
+            StartGame();
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(5f);
+            var pine = Icon("TRE001_PINE").gameObject;
+            Vector2 off = Screen(Elsewhere);
+            EventSystem.current.BeginDrag(pine);
+            Input.SetTouches(new Touch { position = EventSystem.ScreenPointOf(pine), phase = TouchPhase.Began });
+            Host.Frame();
+            EventSystem.current.Drag(off); // off the panel for one frame, and the finger is up
+            Input.SetTouches(new Touch { position = off, phase = TouchPhase.Moved });
+            Host.Frame();
+            EventSystem.current.EndDrag(off);
+            Input.SetTouches(new Touch { position = off, phase = TouchPhase.Ended });
+            Host.Frame();
+            Input.SetTouches();
+            Host.RunSeconds(1f);
+
+            Play.Program.Finger(Screen(Cell), Screen(Elsewhere), 0.5f, 0.5f);
+            Host.RunSeconds(5f);
+
+            Assert.Empty(Pieces("TRE001_PINE"));
+            Assert.True(Pieces("CUB001_RED").Single().HasCells);
+            Assert.Null(Object.FindObjectOfType<DRARITEC.Cubes.Marker.MarkerController>());
+        }
+
+        [Fact]
         public void TerrainComesBackToTheMarkerStacksUpTheColumnSwapsKindOnIconTapAndSkinsFollowDepth()
         {
             StartGame();

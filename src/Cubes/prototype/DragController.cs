@@ -231,15 +231,15 @@ namespace Cubes.prototype
 
         /// <summary>
         /// Blocked during a stop animation or while IsDraggingBlocked is set. A pending panel icon
-        /// is turned into a new piece and StartDrag runs before the move, so this same call already
-        /// moves the new marker.
+        /// is turned into a new piece while no marker is up, and StartDrag runs before the move, so
+        /// this same call already moves the new marker.
         /// </summary>
         public void Dragging(IntVector3 cellIndex, Vector3 hitPoint)
         {
             if (_isStartComplete || IsDraggingBlocked)
                 return;
 
-            if (_icon)
+            if (_icon && !InstantiatedMarker)
             {
                 var newBaseDragObject = GameController.CreateDragObject(_icon.DragElementData.PrefabName);
                 StartDrag(newBaseDragObject, cellIndex, hitPoint, true);
