@@ -122,7 +122,17 @@ namespace Cubes.prototype
         {
             // The panel event only records the icon; creation waits for Dragging so the new piece
             // starts at the pointer's cell and hit point.
-            PanelsController.OnIconMoveToGame += i => {_icon = i;};
+            PanelsController.OnIconMoveToGame += OnIconMoveToGame;
+        }
+
+        private void OnDestroy()
+        {
+            PanelsController.OnIconMoveToGame -= OnIconMoveToGame;
+        }
+
+        private void OnIconMoveToGame(IconController icon)
+        {
+            _icon = icon;
         }
         
         public void SetTargetObject(BaseDragObject dragObject)

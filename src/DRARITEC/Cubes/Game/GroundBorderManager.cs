@@ -181,7 +181,7 @@ namespace DRARITEC.Cubes.Game
 
             var cornerPosition = CellsContainer.StartPosition - CellsContainer.CellSize / 2;
 
-            var centerPosition = cornerPosition - CellsContainer.CellSize * maxSide / 2;
+            var centerPosition = cornerPosition - Vector3.one * maxSide / 2;
             centerPosition.y = 0f;
             return centerPosition;
         }
@@ -462,7 +462,7 @@ namespace DRARITEC.Cubes.Game
                 }
                 else
                 {
-                    decor.AnimatedPart.DOLocalMoveY(randomY, 1f).OnComplete(() => { MoveDecorGranit(decor, true, durationDelta); });
+                    AddTweener(decor, decor.AnimatedPart.DOLocalMoveY(randomY, 1f).OnComplete(() => { MoveDecorGranit(decor, true, durationDelta); }));
                 }
             }
             var targetPos = new Vector3(_borderZeroPosition.x - CurrentExpanseValue, 0, _borderZeroPosition.z - CurrentExpanseValue);

@@ -93,7 +93,17 @@ namespace DRARITEC.Cubes.InputControl
 
         private void Start()
         {
-            PanelsController.OnIconMoveToGame += iconController => { IconToGame = true; };
+            PanelsController.OnIconMoveToGame += OnIconMoveToGame;
+        }
+
+        private void OnDestroy()
+        {
+            PanelsController.OnIconMoveToGame -= OnIconMoveToGame;
+        }
+
+        private void OnIconMoveToGame(IconController iconController)
+        {
+            IconToGame = true;
         }
 
         private void Update()
