@@ -57,13 +57,63 @@ namespace Cubes.Tests
         [Fact]
         public void PlayingEveryStepAsItsHintAsksCompletesTheTutorial()
         {
+            var tutorial = PlayUntil(null);
+
+            Assert.True(tutorial.IsTutorialComplete, string.Join("\n", _log.Where(l => l.Contains("step") || l.StartsWith("Error") || l.StartsWith("Exc")).TakeLast(6)));
+            Assert.Contains("Log \t Complete step 29:WaitForDrag", _log);
+            Assert.DoesNotContain(_log, line => line.StartsWith("Exception") || line.Contains("Tutorial error"));
+            Assert.True(Object.FindObjectOfType<PlayerProgress>().IsTutorialComplete());
+        }
+
+        [Fact]
+        public void TheLastStepsEndLeavesNoStepForTheControllerToDrive()
+        {
+            var tutorial = PlayUntil(null);
+
+            Assert.True(tutorial.IsTutorialComplete);
+            Assert.Null(Field<object>(tutorial, "_currentStep"));
+        }
+
+        [Fact]
+        public void ADeleteStepEndedDuringItsDragIsNotCompletedByALaterDeletion()
+        {
+            var tutorial = PlayUntil("17:DeleteObject");
+            var piece = Field<Component>(Field<object>(tutorial, "_currentStep"), "_deleteObject");
+            Vector2 at = Camera.main.WorldToScreenPoint(piece.transform.position);
+            Play.Program.Finger(at, at + new Vector2(60f, 0f), 0.5f, 1f);
+            Host.RunSeconds(1f);
+
+            tutorial.CompleteTutorial();
+            Play.Program.IconDrag(Icon("CUB001_RED").gameObject, EventSystem.ScreenPointOf(GameObject.Find("GameHud/RecycleBin")));
+            Host.RunSeconds(2f);
+
+            Assert.DoesNotContain("Log \t Complete step 17:DeleteObject", _log);
+            Assert.Single(_log, "Log AppMetrica: event Tutorial {\"complete\": 1}");
+        }
+
+        [Fact]
+        public void ATerrainStepEndedBeforeItsDragIgnoresLaterDrags()
+        {
+            var tutorial = PlayUntil("21:SetTerrain");
+            var step = Field<object>(tutorial, "_currentStep");
+
+            tutorial.CompleteTutorial();
+            Play.Program.IconDrag(Icon("TER001_GRASS").gameObject, Camera.main.WorldToScreenPoint(Object.FindObjectOfType<CellsContainer>().GetCellPosition(Field<IntVector3>(step, "_targetIndex"))));
+            Host.RunSeconds(1f);
+
+            Assert.Null(Field<Object>(step, "_marker"));
+        }
+
+        /// <summary>Plays the shipped script as in the test above until the step stepId starts (null: to the end).</summary>
+        private TutorialController PlayUntil(string stepId)
+        {
             StartGame();
             Host.RunSeconds(6f);
             var tutorial = Object.FindObjectOfType<TutorialController>();
             var cells = Object.FindObjectOfType<CellsContainer>();
             Vector2 CellPoint(object step) => Camera.main.WorldToScreenPoint(cells.GetCellPosition(Field<IntVector3>(step, "_targetIndex")));
 
-            for (object step = Field<object>(tutorial, "_currentStep"), last = null; step != last && !tutorial.IsTutorialComplete; last = step, step = Field<object>(tutorial, "_currentStep"))
+            for (object step = Field<object>(tutorial, "_currentStep"), last = null; step != last && !tutorial.IsTutorialComplete && ((TutorialStepBase)step).StepId != stepId; last = step, step = Field<object>(tutorial, "_currentStep"))
             {
                 foreach (var window in Object.FindObjectsOfType<Window>().Where(w => w.name != "GameHud" && w.name != "TutorialWindow"))
                 {
@@ -127,11 +177,7 @@ namespace Cubes.Tests
                 }
                 Host.RunSeconds(4f);
             }
-
-            Assert.True(tutorial.IsTutorialComplete, string.Join("\n", _log.Where(l => l.Contains("step") || l.StartsWith("Error") || l.StartsWith("Exc")).TakeLast(6)));
-            Assert.Contains("Log \t Complete step 29:WaitForDrag", _log);
-            Assert.DoesNotContain(_log, line => line.StartsWith("Exception") || line.Contains("Tutorial error"));
-            Assert.True(Object.FindObjectOfType<PlayerProgress>().IsTutorialComplete());
+            return tutorial;
         }
 
         private static IconController Icon(string id)

@@ -80,6 +80,7 @@ namespace DRARITEC.Cubes.UI
             base.Dispose();
 
             BaseDragObject.OnStartDrag -= OnStartDrag;
+            BaseDragObject.OnDestroyDragObject -= OnDestroyDragObject;
             DragController.RecycleBin.Button.onClick.RemoveListener(Complete);
             DragController.IsDraggingBlocked = false;
             UIController.CloseWindow(_tutorialWindow);

@@ -44,6 +44,8 @@ namespace DRARITEC.Cubes.UI
 		{
 			InputController.OnClickDragObject -= OnClickBDO;
 			InputController.OnTerrainDragClick -= OnTerrainDragClick;
+			BaseDragObject.OnStartDrag -= BaseDragObjectOnStartDrag;
+			DragController.OnMarkerDestroyed -= OnMarkerDestroyed;
 			
 			if(_tutorialWindow == null)
 				return;

@@ -105,7 +105,7 @@ namespace DRARITEC.Cubes.UI
 
             StatisticsSender.SendEvent(StatisticsEventType.Tutorial, StatisticsEventData.complete);
 
-            if (_steps.Count > 0)
+            if (_currentStep != null)
             {
                 ITutorialStep step = _currentStep;
                 while (step != null)
@@ -113,6 +113,7 @@ namespace DRARITEC.Cubes.UI
                     step.Dispose();
                     step = _steps.Count > 0 ? _steps.Dequeue() : null;
                 }
+                _currentStep = null;
             }
 
             PlayerProgress.CompleteTutorialStep(TutorialConsts.StepComplete);
