@@ -193,6 +193,39 @@ namespace Cubes.Tests
             Assert.True(completed);
         }
 
+        [Fact]
+        public void SkipFadesTheForegroundInFromClear()
+        {
+            PlayerPrefs.SetInt("Outro", 1);
+            Field<Image>(Resources.Load<ViewIntroOutro>("Prefabs/ViewIntroOutro"), "_imageforeground").color = Color.black;
+            GameTest.StartGame();
+            Host.RunSeconds(6f);
+
+            DebugButton("ButtonLaunchOutro");
+            Host.RunFrames(4);
+            EventSystem.current.Click(GameObject.Find("ViewIntroOutro/Skip"));
+            Host.RunSeconds(1f);
+
+            Assert.InRange(GameObject.Find("ViewIntroOutro/Foreground").GetComponent<Image>().color.a, 0.1f, 0.9f);
+        }
+
+        // 4. The side menu
+
+        [Fact]
+        public void TheSideMenuHidesBackToItsStartPosition()
+        {
+            Set(Resources.Load<MenuPanel>("Prefabs/MenuPanel"), "_posStart", 40f);
+            GameTest.StartGame();
+            Host.RunSeconds(6f);
+
+            EventSystem.current.Click(GameObject.Find("MenuPanel/ButtonMenu"));
+            Host.RunSeconds(0.5f);
+            EventSystem.current.Click(GameObject.Find("MenuPanel/ButtonMenu"));
+            Host.RunSeconds(0.5f);
+
+            Assert.Equal(40f, GameObject.Find("MenuPanel/RightEdge/Root").GetComponent<RectTransform>().anchoredPosition.x);
+        }
+
         private static void DebugButton(string name)
         {
             UnityEngine.Object.FindObjectOfType<DebugPanel>().ShowPanel();

@@ -231,7 +231,7 @@ namespace DRARITEC.Cubes.UI
 		{
 			if (_isMenuShown == isShown) return;
 			_isMenuShown = isShown;
-			var targetX = _isMenuShown ? GetTargetShowPosition() : 0;
+			var targetX = _isMenuShown ? GetTargetShowPosition() : _posStart;
 			TweenerShowHide = _rootRectTransform.DOAnchorPosX(targetX, DurationShowHide);
 		}
 	}

@@ -32,7 +32,7 @@ namespace DRARITEC.Cubes.UI
             if (_skipping || IntroOutroController.IsFirstTime) return;
             _skipping = true;
             _imageforeground.gameObject.SetActive(true);
-            _imageforeground.color.SetAlpha(0);
+            _imageforeground.color = _imageforeground.color.SetAlpha(0);
 
             DOTween.ToAlpha(() => _imageforeground.color, c => _imageforeground.color = c, 1, DurationFadeOut)
                 .OnComplete(() =>
