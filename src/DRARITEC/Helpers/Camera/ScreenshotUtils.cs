@@ -76,6 +76,7 @@ namespace DRARITEC.Helpers.Camera
             // Clearing both targets returns the camera to normal on-screen rendering.
             RenderTexture.active = null;
             camera.targetTexture = null;
+            UnityEngine.Object.Destroy(renderTex);
             
             action(screenshot);
         }
