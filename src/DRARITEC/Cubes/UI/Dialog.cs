@@ -79,6 +79,7 @@ namespace DRARITEC.Cubes.UI
             if (txt != null)
             {
                 Result.PressedButtonName = txt.text;
+                _closedButtonText = txt.text;
             }
 
             Close();
@@ -87,6 +88,7 @@ namespace DRARITEC.Cubes.UI
         public void Cancel()
         {
             Result.PressedButtonName = "Cancel";
+            _closedButtonText = Result.PressedButtonName;
             Close();
         }
 

@@ -42,6 +42,7 @@ namespace DRARITEC.Cubes.UI
 			BaseDragObject.OnCraftDragObject -= CompleteStepCraftObject;
 			BaseDragObject.OnDropDragObject -= CompleteStepSetSwipeToFreeCell;
 			BaseDragObject.OnDropDragObject -= OnDropInsteadCraft;
+			BaseDragObject.OnStartDrag -= OnStartDrag;
 			
 			if(_tutorialWindow == null)
 				return;

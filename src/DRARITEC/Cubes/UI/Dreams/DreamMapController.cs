@@ -34,6 +34,12 @@ namespace DRARITEC.Cubes.UI.Dreams
             BaseDragObject.OnStartDrag += OnDestroyEvent;
             BaseDragObject.OnDestroyDragObject += OnDestroyEvent;
         }
+
+        private void OnDestroy()
+        {
+            BaseDragObject.OnStartDrag -= OnDestroyEvent;
+            BaseDragObject.OnDestroyDragObject -= OnDestroyEvent;
+        }
         
         public DreamMap AddDreamMapToCube(CubeEntity cube, Sprite sprite)
         {

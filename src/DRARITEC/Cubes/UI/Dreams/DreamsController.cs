@@ -117,7 +117,7 @@ namespace DRARITEC.Cubes.UI.Dreams
                     {
                         Init();
                     }
-                });
+                }).AddTo(this);
             }
         }
 
