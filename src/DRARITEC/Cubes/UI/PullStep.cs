@@ -30,6 +30,7 @@ namespace DRARITEC.Cubes.UI
 		{
 			TutorialController.TutorialMarkerTimerControl = false;
 			TutorialController.TutorialMarkerDeleteControl = false;
+			BaseDragObject.OnStartDrag -= OnStartDrag;
 
 			_tutorialWindow.CompleteTarget();
 
