@@ -181,7 +181,7 @@ namespace DRARITEC.Cubes.Game
 
             var cornerPosition = CellsContainer.StartPosition - CellsContainer.CellSize / 2;
 
-            var centerPosition = cornerPosition - Vector3.one * maxSide / 2;
+            var centerPosition = cornerPosition + Vector3.one * maxSide / 2;
             centerPosition.y = 0f;
             return centerPosition;
         }
