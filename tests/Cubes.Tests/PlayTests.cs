@@ -90,12 +90,7 @@ namespace Cubes.Tests
         [Fact]
         public void ATreeDroppedNextToACubeRestoredFromTheSaveMakesItReactWithItsSoundAndABubbleFacingTheCamera()
         {
-            StartGame();
-            DragIcon(Icon("CUB001_RED"), Cell);
-            Host.RunSeconds(5f);
-            Restart();
-            var cube = (CubeEntity)Pieces("CUB001_RED").Single();
-            var sound = Resources.Load<ConfigReactions>("Config/ConfigReactions").GetReactionSound(DRARITEC.UI.Panel.ElementTypes.Trees, cube.Data.Temper);
+            var cube = RedCubeRestoredFromTheSave(out var sound);
 
             DragIcon(Icon("TRE001_PINE"), Elsewhere);
             Host.RunSeconds(3f);
@@ -108,12 +103,7 @@ namespace Cubes.Tests
         [Fact]
         public void ATreeDroppedWhileItsReactionSoundPlaysLeavesNoBubbleOnTheCube()
         {
-            StartGame();
-            DragIcon(Icon("CUB001_RED"), Cell);
-            Host.RunSeconds(5f);
-            Restart();
-            var cube = (CubeEntity)Pieces("CUB001_RED").Single();
-            var sound = Resources.Load<ConfigReactions>("Config/ConfigReactions").GetReactionSound(DRARITEC.UI.Panel.ElementTypes.Trees, cube.Data.Temper);
+            var cube = RedCubeRestoredFromTheSave(out var sound);
             var pine = Icon("TRE001_PINE");
 
             DragIcon(pine, Elsewhere);
@@ -353,6 +343,18 @@ namespace Cubes.Tests
 
             Assert.Equal(DRARITEC.UI.Panel.ElementTypes.Cubes, Panels.CurrentCategory.Value);
             Assert.True(Panels.panelsContent[DRARITEC.UI.Panel.ElementTypes.Cubes].gameObject.activeSelf);
+        }
+
+        /// <summary>A red cube placed from the panel and restored by a new start; sound: its reaction to trees.</summary>
+        private CubeEntity RedCubeRestoredFromTheSave(out DRARITEC.Audio.Sound sound)
+        {
+            StartGame();
+            DragIcon(Icon("CUB001_RED"), Cell);
+            Host.RunSeconds(5f);
+            Restart();
+            var cube = (CubeEntity)Pieces("CUB001_RED").Single();
+            sound = Resources.Load<ConfigReactions>("Config/ConfigReactions").GetReactionSound(DRARITEC.UI.Panel.ElementTypes.Trees, cube.Data.Temper);
+            return cube;
         }
 
         private static readonly Vector3 Cell = new Vector3(-1f, 0f, -1f);

@@ -63,15 +63,7 @@ namespace Cubes.Tests
             Assert.Contains("Log \t Complete step 29:WaitForDrag", _log);
             Assert.DoesNotContain(_log, line => line.StartsWith("Exception") || line.Contains("Tutorial error"));
             Assert.True(Object.FindObjectOfType<PlayerProgress>().IsTutorialComplete());
-        }
-
-        [Fact]
-        public void TheLastStepsEndLeavesNoStepForTheControllerToDrive()
-        {
-            var tutorial = PlayUntil(null);
-
-            Assert.True(tutorial.IsTutorialComplete);
-            Assert.Null(Field<object>(tutorial, "_currentStep"));
+            Assert.Null(Field<object>(tutorial, "_currentStep")); // no finished step left for Update to drive
         }
 
         [Fact]
