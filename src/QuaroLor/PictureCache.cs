@@ -27,9 +27,9 @@ namespace QuaroLor
             Debug.Log("[Banner] Put video \"" + filename + "\" to cache");
             try
             {
-                var str = GetFilePath(filename);
-                Debug.Log("[Banner] Saving to file \"" + str + "\"");
-                File.WriteAllBytes(str, videoBytes);
+                var path = GetFilePath(filename);
+                Debug.Log("[Banner] Saving to file \"" + path + "\"");
+                File.WriteAllBytes(path, videoBytes);
             }
             catch (Exception e)
             {
@@ -42,10 +42,10 @@ namespace QuaroLor
             Debug.Log("[Banner] Put image \"" + filename + "\" to cache");
             try
             {
-                var str = GetFilePath(filename);
-                Debug.Log("[Banner] Saving to file \"" + str + "\"");
+                var path = GetFilePath(filename);
+                Debug.Log("[Banner] Saving to file \"" + path + "\"");
                 var bytes = texture.EncodeToPNG();
-                File.WriteAllBytes(str, bytes);
+                File.WriteAllBytes(path, bytes);
             }
             catch (Exception e)
             {
