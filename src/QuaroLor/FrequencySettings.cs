@@ -63,23 +63,23 @@ namespace QuaroLor
 
         private static FrequencySettings ParseFrequencySettings(string json)
         {
-            var ans = new FrequencySettings();
+            var settings = new FrequencySettings();
             try
             {
                 var jsonObj = JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
-                ans.Enabled = Convert.ToBoolean(jsonObj["status"]);
-                ans.IntervalBetweenBanners = Convert.ToInt32(jsonObj["frequence_banner_time"]);
-                ans.MaxBannersPerSession = Convert.ToInt32(jsonObj["frequence_banner_session"]);
-                ans.IntervalBetweenVideos = Convert.ToInt32(jsonObj["frequence_video_time"]);
-                ans.MaxVideosPerSession = Convert.ToInt32(jsonObj["frequence_video_session"]);
-                ans.IntervalBetweenExternals = Convert.ToInt32(jsonObj["frequence_other_time"]);
-                ans.MaxExternalsPerSession = Convert.ToInt32(jsonObj["frequence_other_session"]);
+                settings.Enabled = Convert.ToBoolean(jsonObj["status"]);
+                settings.IntervalBetweenBanners = Convert.ToInt32(jsonObj["frequence_banner_time"]);
+                settings.MaxBannersPerSession = Convert.ToInt32(jsonObj["frequence_banner_session"]);
+                settings.IntervalBetweenVideos = Convert.ToInt32(jsonObj["frequence_video_time"]);
+                settings.MaxVideosPerSession = Convert.ToInt32(jsonObj["frequence_video_session"]);
+                settings.IntervalBetweenExternals = Convert.ToInt32(jsonObj["frequence_other_time"]);
+                settings.MaxExternalsPerSession = Convert.ToInt32(jsonObj["frequence_other_session"]);
             }
             catch (Exception e)
             {
                 Debug.LogError("[Banner] Can't parse frequence request! " + e.Message);
             }
-            return ans;
+            return settings;
         }
     }
 }
