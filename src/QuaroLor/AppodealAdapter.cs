@@ -28,8 +28,7 @@ namespace QuaroLor
 			Appodeal.setRewardedVideoCallbacks(this);
 			Appodeal.setNonSkippableVideoCallbacks(this);
 
-			var adTypes = VideoAdType;
-			Appodeal.initialize(_freeAppKey, adTypes);
+			Appodeal.initialize(_freeAppKey, VideoAdType);
 		}
 
 		public void Init()
