@@ -107,8 +107,8 @@ namespace Statistics
             Pack1Combo = new List<string>();
             foreach (var element in AllCubesList)
             {
-                var product = PurchaseInfoProvider.Instance.GetPurchaseItemState(element.PrefabName);
-                if (product == PurchaseItemStates.NonPurchasable)
+                var itemState = PurchaseInfoProvider.Instance.GetPurchaseItemState(element.PrefabName);
+                if (itemState == PurchaseItemStates.NonPurchasable)
                 {
                     Pack1Combo.Add(element.PrefabName);
                 }
@@ -127,15 +127,14 @@ namespace Statistics
     //получаем список кубов из премиумных паков
         private void GetPremiumPacks()
         {
-            var result1 = ConfigProducts.Products.OfType<ConfigProductObjectsPack>();
-            var myResult1List = result1.ToList();
+            var objectsPacks = ConfigProducts.Products.OfType<ConfigProductObjectsPack>().ToList();
 
-            foreach (var item in myResult1List[0].ObjectIds)
+            foreach (var item in objectsPacks[0].ObjectIds)
             {
                 Pack2Combo.Add(item);
             }
             
-            foreach (var item in myResult1List[1].ObjectIds)
+            foreach (var item in objectsPacks[1].ObjectIds)
             {
                 Pack3Combo.Add(item);
             }
@@ -178,7 +177,7 @@ namespace Statistics
         //заполнение комбо паков 
         private List<String> FillComboPack(List<string> pack1, List<string> pack2)
         {
-            var _pack = new List<string>();
+            var comboPack = new List<string>();
             
             for (var i = 0; i < pack1.Count; i++)
             {
@@ -188,15 +187,15 @@ namespace Statistics
                     
                     if (recipe != null)
                     {
-                        if (_pack.Contains(recipe.Result))
+                        if (comboPack.Contains(recipe.Result))
                         {
                             continue;
                         }
-                        _pack.Add(recipe.Result);
+                        comboPack.Add(recipe.Result);
                     }
                 }
             }
-            return _pack;
+            return comboPack;
         }
 
         //проверка собранности паков 
