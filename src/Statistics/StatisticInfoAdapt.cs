@@ -7,17 +7,17 @@ namespace Statistics
 {
     public static class StatisticInfoAdapt
     {
-        public static void InfoForStatisticsFromDragObject(BaseDragObject obj)
+        public static void InfoForStatisticsFromDragObject(BaseDragObject dragObject)
         {
-            if (obj.ElementType == ElementTypes.Terrain)
+            if (dragObject.ElementType == ElementTypes.Terrain)
             {
-                UsedTerrainTypeInfo(obj);
+                UsedTerrainTypeInfo(dragObject);
             }
         }
 
-        public static void UsedTerrainTypeInfo(BaseDragObject obj)
+        public static void UsedTerrainTypeInfo(BaseDragObject dragObject)
         {
-            switch (obj.Data.SurfaceType)
+            switch (dragObject.Data.SurfaceType)
             {
                 case SurfaceType.Forest:
                     Debug.Log("I drop earth");
