@@ -12,7 +12,7 @@ namespace DRARITEC.Cubes.Video
 
         private const string VideoFolderPath = "Video/{0}";
 
-        Action onComplete;
+        Action _onComplete;
 
         public override void Awake()
         {
@@ -21,12 +21,11 @@ namespace DRARITEC.Cubes.Video
             _player.playOnAwake = false;
         }
 
-        public void PlayClip(string clipName, Action OnComplete = null)
+        public void PlayClip(string clipName, Action onComplete = null)
         {
-            onComplete = OnComplete;
+            _onComplete = onComplete;
             string path = String.Format(VideoFolderPath, clipName);
-            VideoClip vc = Resources.Load<VideoClip>(path);
-            _player.clip = vc;
+            _player.clip = Resources.Load<VideoClip>(path);
             _player.Play();
 
             _player.loopPointReached -= VideoComplete;
@@ -37,9 +36,9 @@ namespace DRARITEC.Cubes.Video
         {
             _player.loopPointReached -= VideoComplete;
 
-            if (onComplete != null)
+            if (_onComplete != null)
             {
-                onComplete();
+                _onComplete();
             }
         }
     }
