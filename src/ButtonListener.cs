@@ -13,11 +13,11 @@ public class ButtonListener : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     public event System.Action<PointerEventData> BtnDown;
     public event System.Action<PointerEventData> BtnUp;
 
-    static int CountDownBtn = 0;
+    static int _pressedButtonsCount = 0;
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        CountDownBtn++;
+        _pressedButtonsCount++;
         transform.DOScale(_maxScale, 0.2f);
         _currentEvent = eventData;
         _pressed = true;
@@ -25,8 +25,8 @@ public class ButtonListener : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        CountDownBtn--;
-        CountDownBtn = Mathf.Max(0, CountDownBtn);
+        _pressedButtonsCount--;
+        _pressedButtonsCount = Mathf.Max(0, _pressedButtonsCount);
         transform.DOScale(1f, 0.2f);
         _currentEvent = eventData;
         _pressed = false;
@@ -40,7 +40,7 @@ public class ButtonListener : MonoBehaviour, IPointerDownHandler, IPointerUpHand
             {
                 if (BtnDown != null)
                 {
-                    if (CountDownBtn == 1 || _isMultiTouch)
+                    if (_pressedButtonsCount == 1 || _isMultiTouch)
                     {
                         BtnDown(_currentEvent);
                     }
@@ -68,6 +68,6 @@ public class ButtonListener : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
     public static void ResetButtonListener()
     {
-        CountDownBtn = 0;
+        _pressedButtonsCount = 0;
     }
 }
