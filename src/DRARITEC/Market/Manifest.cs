@@ -91,8 +91,7 @@ namespace DRARITEC.Market
             foreach(string resource in notNecessaryFiles)
                 if (resource != _manifestFileName) DeleteIfExist(resource);
 
-            bool inited = oldResources.Count() == 0 ? false : resourcesNotExisting.Count() == 0;
-            Inited = inited;
+            Inited = oldResources.Count() == 0 ? false : resourcesNotExisting.Count() == 0;
         }
                 
         private IEnumerator TryToUpdateResources(string manifestURL)
