@@ -31,24 +31,24 @@ namespace Statistics
                 Debug.Log(element);
             }
 
-            object obj = values.Last().ToString();
+            object nestedValue = values.Last().ToString();
             for (int i = values.Length - 2; i >= 0; i--)
             {
                 Dictionary<string, object> dictionary= new Dictionary<string, object>()
                 {
                     {
                         values[i].ToString(),
-                        obj
+                        nestedValue
                     }
                 };
-                obj = dictionary;
+                nestedValue = dictionary;
             }
 
             Dictionary<string, object> result = new Dictionary<string, object>()
             {
                 {
                     key.ToString(),
-                    obj
+                    nestedValue
                 }
             };
             return result;
