@@ -46,20 +46,20 @@ namespace DRARITEC.Cubes.UI
 		
 
 		private void ShowRotateWithTouches() {
-			var topQuartaleX = Screen.width / 4;
-			var bottomQuartaleX = Screen.width * 3 / 4;
-			var leftQuartaleY = Screen.height / 4;
-			var rightQuartaleY = Screen.height * 3 / 4;
+			var leftQuartaleX = Screen.width / 4;
+			var rightQuartaleX = Screen.width * 3 / 4;
+			var bottomQuartaleY = Screen.height / 4;
+			var topQuartaleY = Screen.height * 3 / 4;
 
 			var tutorialWindow1 = GetTutorialWindow();
 			tutorialWindow1.RevertX();
 
 			var tutorialWindow2 = GetTutorialWindow();
 
-			Vector2 topLeft = new Vector2(topQuartaleX, rightQuartaleY);
-			Vector2 bottomLeft = new Vector2(topQuartaleX, leftQuartaleY);
-			Vector2 topRight = new Vector2(bottomQuartaleX, rightQuartaleY);
-			Vector2 bottomRight = new Vector2(bottomQuartaleX, leftQuartaleY);
+			Vector2 topLeft = new Vector2(leftQuartaleX, topQuartaleY);
+			Vector2 bottomLeft = new Vector2(leftQuartaleX, bottomQuartaleY);
+			Vector2 topRight = new Vector2(rightQuartaleX, topQuartaleY);
+			Vector2 bottomRight = new Vector2(rightQuartaleX, bottomQuartaleY);
 
 			if (_rotateClockWise) {
 				tutorialWindow1.SetAnimationTargetSwipe(topLeft, bottomLeft);
