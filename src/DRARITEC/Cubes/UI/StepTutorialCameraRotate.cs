@@ -77,12 +77,12 @@ namespace DRARITEC.Cubes.UI
 			Joystick.IsBlocked = false;
 			var tutorialWindow1 = GetTutorialWindow();
 			var rect = Joystick.GetComponent<RectTransform>();
-			var srts = new Vector3[4];
-			rect.GetWorldCorners(srts);
-			var left = (srts[0] + srts[1]) / 2f;
-			var right = (srts[2] + srts[3]) / 2f;
+			var corners = new Vector3[4];
+			rect.GetWorldCorners(corners);
+			var left = (corners[0] + corners[1]) / 2f;
+			var right = (corners[2] + corners[3]) / 2f;
 
-			var touchPoint = (srts[0] + srts[2]) / 2f;
+			var touchPoint = (corners[0] + corners[2]) / 2f;
 
 			tutorialWindow1.SetAnimationTargetSwipe(touchPoint, _rotateClockWise ? left : right);
 

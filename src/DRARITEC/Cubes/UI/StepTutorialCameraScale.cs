@@ -76,13 +76,13 @@ namespace DRARITEC.Cubes.UI
 			var tutorialWindow = GetTutorialWindow();
 			
 			var rect = Joystick.GetComponent<RectTransform>();
-			var srts = new Vector3[4];
-			rect.GetWorldCorners(srts);
+			var corners = new Vector3[4];
+			rect.GetWorldCorners(corners);
 			
-			var up = (srts[2] + srts[1]) / 2f;
-			var down = (srts[0] + srts[3]) / 2f;
+			var up = (corners[2] + corners[1]) / 2f;
+			var down = (corners[0] + corners[3]) / 2f;
 
-			var touchPoint = (srts[0] + srts[2]) / 2f;
+			var touchPoint = (corners[0] + corners[2]) / 2f;
 
 			tutorialWindow.SetAnimationTargetSwipe(touchPoint, _scaleDown ? down : up);
 			
