@@ -6,18 +6,18 @@ namespace DRARITEC.Cubes.UI
     public class LocatorDream : TutorialLocatorBase
     {
         [SerializeField] private Transform _locator;
-        private DreamMap _dreamMapController;
+        private DreamMap _dreamMap;
         
         public override void Awake()
         {
             base.Awake();
-            _dreamMapController = GetComponent<DreamMap>();
-            _dreamMapController.OnClick += DreamMapControllerOnClick;
+            _dreamMap = GetComponent<DreamMap>();
+            _dreamMap.OnClick += DreamMapOnClick;
         }
 
-        private void DreamMapControllerOnClick()
+        private void DreamMapOnClick()
         {
-            _dreamMapController.OnClick -= DreamMapControllerOnClick;  
+            _dreamMap.OnClick -= DreamMapOnClick;  
             OnClickAction?.Invoke();
         }
 
