@@ -134,7 +134,7 @@ namespace DRARITEC.Cubes.DebugConsole
         void UpdateFpsCounter()
         {
             deltaTime += (Time.unscaledDeltaTime - deltaTime) * 0.1f;
-            if (Time.unscaledTime > lastTime + 0.5f)
+            if (Time.unscaledTime > lastTime + Assets.Scripts.Settings.UpdateCounterTime)
             {
                 float msec = deltaTime * 1000.0f;
                 float fps = 1.0f / deltaTime;
