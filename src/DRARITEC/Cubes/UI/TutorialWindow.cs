@@ -143,7 +143,7 @@ namespace DRARITEC.Cubes.UI
 
             if (longTap)
             {
-                _tutorialTargetTween.Append(DOTween.To(() => _imageFill.fillAmount, fa => _imageFill.fillAmount = fa, FillAmountFull, FillAmountEmpty));
+                _tutorialTargetTween.Append(DOTween.To(() => _imageFill.fillAmount, fa => _imageFill.fillAmount = fa, FillAmountFull, DurationTapLong));
                 _tutorialTargetTween.AppendCallback(() => _tapLong.SetActive(false));
             }
             else
