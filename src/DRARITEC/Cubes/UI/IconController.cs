@@ -140,14 +140,14 @@ namespace DRARITEC.Cubes.UI
         
         private bool OnGameHud(Vector2 pos)
         {
-            PointerEventData marker = new PointerEventData(EventSystem.current)
+            PointerEventData pointerData = new PointerEventData(EventSystem.current)
             {
                 position = pos
             };
-            var ray = new List<RaycastResult>();
-            EventSystem.current.RaycastAll(marker, ray);
+            var raycastResults = new List<RaycastResult>();
+            EventSystem.current.RaycastAll(pointerData, raycastResults);
 
-            return ray.Count > 0 ? true : false;
+            return raycastResults.Count > 0 ? true : false;
         }
         
         public void OnDrag(PointerEventData eventData)
@@ -207,8 +207,7 @@ namespace DRARITEC.Cubes.UI
 
         private void PlaySoundEffect()
         {
-            bool click = UnCount;
-            if(click)
+            if(UnCount)
                 DRARITEC.Audio.SoundExtensions.Play(ConfigSounds.OnClickBlocked);
             else
                 DRARITEC.Audio.SoundExtensions.Play(ConfigSounds.OnClickButton);
