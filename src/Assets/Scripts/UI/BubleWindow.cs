@@ -23,7 +23,7 @@ namespace Assets.Scripts.UI
 
         public event System.Action<DragElementData> OnClickbubleButton;
 
-        private DragElementData _dateElement;
+        private DragElementData _elementData;
         private const string AnyObjTag = "AnyDragObject";
 
         public override void Awake()
@@ -35,7 +35,7 @@ namespace Assets.Scripts.UI
 
         public void OnClickbuble()
         {
-            OnClickbubleButton?.Invoke(_dateElement);
+            OnClickbubleButton?.Invoke(_elementData);
             Close();
         }
 
@@ -44,7 +44,7 @@ namespace Assets.Scripts.UI
             _targetObject = objectId != AnyObjTag
                 ? GameController.GetDragObjectById(objectId)
                 : GameController.DragObjects.RandomElement();
-            _dateElement = objectId != AnyObjTag
+            _elementData = objectId != AnyObjTag
                 ? GlobalConfig.GetDragElementDataByPrefabName(iconId)
                 : GameController.DragObjects.RandomElement().Data;
 
@@ -55,7 +55,7 @@ namespace Assets.Scripts.UI
                 return;
             }
 
-            Icon.sprite = _dateElement.Icon;
+            Icon.sprite = _elementData.Icon;
             RemoveIcon.gameObject.SetActive(removeElement);
 
             Button.gameObject.SetActive(true);
@@ -88,8 +88,8 @@ namespace Assets.Scripts.UI
                 return;
 
             var position = _targetObject.transform.position;
-            var screenPointToWorld = RectTransformUtility.WorldToScreenPoint(Camera, position);
-            _tutorialBubleRect.position = screenPointToWorld;
+            var screenPoint = RectTransformUtility.WorldToScreenPoint(Camera, position);
+            _tutorialBubleRect.position = screenPoint;
         }
     }
 }
