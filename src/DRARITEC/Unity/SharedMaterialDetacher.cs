@@ -7,8 +7,7 @@ namespace DRARITEC.Unity {
         private Material _materialCopy;
         
         public void Awake() {
-            Renderer _renderer = null;
-            _renderer = GetComponent<Renderer>();
+            Renderer _renderer = GetComponent<Renderer>();
             if(_renderer == null) {
                 return;
             }

@@ -168,9 +168,7 @@ namespace DRARITEC.Cubes.UI
 
         private Vector2 GetLocalPosition(PointerEventData eventData)
         {
-            Vector2 localTouchPosition = Vector2.zero;
-            localTouchPosition = eventData.position - (Vector2)transform.position;
-            return localTouchPosition;
+            return eventData.position - (Vector2)transform.position;
         }
     }
 

@@ -149,8 +149,7 @@ namespace DRARITEC.Cubes.UI
 			StartCoroutine(Helpers.Camera.ScreenshotUtils.CaptureScreen(
 				texture =>
 				{
-					var photoTexture = texture;
-					Helpers.Camera.ScreenshotUtils.SaveImageToPhotoLibrary(photoTexture, () =>
+					Helpers.Camera.ScreenshotUtils.SaveImageToPhotoLibrary(texture, () =>
 					{
 						var message = UnityUi.Localization.Localization.Get("PERMISSION_PHOTO_LIBRARY_NOT_FOUND");
 						UIController.OpenMessageWindow(String.Empty, message);
