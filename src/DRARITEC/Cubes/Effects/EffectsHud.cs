@@ -14,12 +14,6 @@ namespace DRARITEC.Cubes.Effects
     using UnityEngine;
     using UnityEngine.UI;
 
-    using DotweenExtension = DG.Tweening.DOTween;
-    using Sequence = DG.Tweening.Sequence;
-    using Tweener = DG.Tweening.Tweener;
-    using TweenExtensions = DG.Tweening.TweenExtensions;
-    using ShortcutExtensions = DG.Tweening.ShortcutExtensions;
-
     public class EffectsHud : SceneObject
     {
         [SerializeField]
@@ -69,7 +63,7 @@ namespace DRARITEC.Cubes.Effects
             ResetTweenerImageFill();
             _imageFill.fillAmount = 1;
 
-            _tweenerImageFill = DotweenExtension.To(() => _imageFill.fillAmount, fa => _imageFill.fillAmount = fa, 0, effectEntity.Duration)
+            _tweenerImageFill = DOTween.To(() => _imageFill.fillAmount, fa => _imageFill.fillAmount = fa, 0, effectEntity.Duration)
                 .OnComplete(() => _buttonEffect.gameObject.SetActive(false));
         }
 
