@@ -54,9 +54,9 @@ namespace DRARITEC.Cubes.Effects
 
             // The icon jumps to where the effect appears on screen, then tweens back to the
             // button's anchor over one second.
-            var defaultIconPos = _imageIcon.GetComponent<RectTransform>();
-            defaultIconPos.position = Camera.WorldToScreenPoint(effectEntity.transform.position);
-            defaultIconPos.DOAnchorPos(Vector2.zero, 1f);
+            var iconRect = _imageIcon.GetComponent<RectTransform>();
+            iconRect.position = Camera.WorldToScreenPoint(effectEntity.transform.position);
+            iconRect.DOAnchorPos(Vector2.zero, 1f);
 
             // Any running countdown is killed first, so a new effect restarts the fill at 1
             // instead of two tweens driving the same image.
