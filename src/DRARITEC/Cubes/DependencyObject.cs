@@ -18,9 +18,9 @@ namespace DRARITEC.Cubes
             {
                 BuiltUp = true;
                 Builder.BuildUp(this);
-                var norm = this as IInitializable;
-                if (norm != null)
-                    norm.Initialize();
+                var initializable = this as IInitializable;
+                if (initializable != null)
+                    initializable.Initialize();
             }
         }
         
