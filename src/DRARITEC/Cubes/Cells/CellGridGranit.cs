@@ -16,10 +16,10 @@ namespace DRARITEC.Cubes.Cells
 
 		public Transform AnimatedPart { get { return _animatedPart; } }
 
-		public void Init(int x, int y)
+		public void Init(int x, int z)
 		{
 			_x = x;
-			_z = y;
+			_z = z;
 		}
 
 		public void SetDecor()
