@@ -289,9 +289,9 @@ namespace DRARITEC.Cubes.InputControl
             }
 
             var hits = GetHits();
-            bool anyHit = hits.All(h => h.transform.GetComponent<IClickHandler>() != _clickHandler);
+            bool handlerMissed = hits.All(h => h.transform.GetComponent<IClickHandler>() != _clickHandler);
 
-            if (anyHit)
+            if (handlerMissed)
             {
                 _clickHandler = null;
                 State = InputStates.Idle;
