@@ -642,9 +642,9 @@ namespace DRARITEC.Cubes.InputControl
         private Vector3 GetZeroYTouchPosition()
         {
             var ray = Camera.ScreenPointToRay(TouchPosition);
-            float n = Mathf.Abs(Camera.transform.position.y - CellsContainer.StartPosition.y)/
+            float distance = Mathf.Abs(Camera.transform.position.y - CellsContainer.StartPosition.y)/
                       Mathf.Abs(ray.direction.y);
-            return Camera.transform.position + ray.direction*n;
+            return Camera.transform.position + ray.direction*distance;
         }
 
         private void ContinueDragging()
