@@ -623,7 +623,7 @@ namespace DRARITEC.Cubes.Marker
         private bool SetCells(IntVector3 cellIndex, Vector3 hitPoint)
         {
             IntVector3[] cells;
-            var isCompleted = false;
+            var isChanged = false;
             if (_size == MarkerTargetSize.Small)
             {
                 cells = new[]
@@ -649,16 +649,16 @@ namespace DRARITEC.Cubes.Marker
                          .ToArray();
             }
 
-            if (_targetCellsIndexes == null) isCompleted = true;
-            else if (cells.Length != _targetCellsIndexes.Length) isCompleted = true;
+            if (_targetCellsIndexes == null) isChanged = true;
+            else if (cells.Length != _targetCellsIndexes.Length) isChanged = true;
             else
                 for (var i = 0; i < cells.Length; i++)
                 {
-                    if (cells[i] != _targetCellsIndexes[i]) isCompleted = true;
+                    if (cells[i] != _targetCellsIndexes[i]) isChanged = true;
                 }
 
             _targetCellsIndexes = cells;
-            return isCompleted;
+            return isChanged;
         }
 
         private void SetCellsAndDropStateAfterCraft()
