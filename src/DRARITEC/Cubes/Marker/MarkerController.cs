@@ -888,7 +888,7 @@ namespace DRARITEC.Cubes.Marker
                 movePosition += cellPosition;
             }
 
-            return (movePosition / (float)cellsPositions.Length).SetY(cellsPositions.Select(cp => cp.y).Max());
+            return (movePosition / cellsPositions.Length).SetY(cellsPositions.Select(cp => cp.y).Max());
         }
 
         private void EndDropAnimation(float duration)
