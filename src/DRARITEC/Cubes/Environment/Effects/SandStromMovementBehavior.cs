@@ -108,11 +108,11 @@ namespace DRARITEC.Cubes.Environment.Effects
             var randomPlatfom = platofromsAvailableForMoving.IsEmpty() ? cell : platofromsAvailableForMoving[UnityEngine.Random.Range(0, platofromsAvailableForMoving.Count)];
 
             //If Exist - return cell above this 
-            var rm = CellsContainer.GetNotTerrainCellAbove(randomPlatfom);
+            var cellAbove = CellsContainer.GetNotTerrainCellAbove(randomPlatfom);
             
             _prevMovementCell = cell;
             
-            return rm;
+            return cellAbove;
         }
 
         private List<Cell> GetPlatfromsForMoving(List<Cell> neighboringPlatforms, Cell currentPlatfom)
@@ -127,11 +127,9 @@ namespace DRARITEC.Cubes.Environment.Effects
         
         private Cell BottomCell(Cell cell)
         {
-            var botton = new IntVector3(cell.Index.X, 0, cell.Index.Z);
+            var bottomIndex = new IntVector3(cell.Index.X, 0, cell.Index.Z);
 
-            var c = CellsContainer[botton];
-            
-            return c;
+            return CellsContainer[bottomIndex];
         }
         
         public void OnEndMovement()
