@@ -102,8 +102,8 @@ namespace DRARITEC.MoveObject
 
             if (IsDreaming())
             {
-                var dreaming = Bubble.GetComponent<DreamMap>();
-                dreaming.Click();
+                var dreamMap = Bubble.GetComponent<DreamMap>();
+                dreamMap.Click();
             }
         }
 
@@ -111,8 +111,8 @@ namespace DRARITEC.MoveObject
         {
             if (Bubble != null)
             {
-                var isDreamBubble = Bubble.GetComponent<DreamMap>();
-                if (isDreamBubble != null)
+                var dreamMap = Bubble.GetComponent<DreamMap>();
+                if (dreamMap != null)
                 {
                     return true;
                 }
