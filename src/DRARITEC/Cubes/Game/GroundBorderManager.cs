@@ -402,7 +402,7 @@ namespace DRARITEC.Cubes.Game
                 }
                 else
                 {
-                    var componentToGetBy = ResoursesController.GetDragObjectPrefab(_terrainPrefabName);
+                    var terrainPrefab = ResoursesController.GetDragObjectPrefab(_terrainPrefabName);
                     var target = bg.AnimatedPart.DOLocalMoveY(_granitPosTop, 1f).SetDelay(UnityEngine.Random.Range(0f, 1f));
                     AddTweener(bg, target);
 
@@ -411,7 +411,7 @@ namespace DRARITEC.Cubes.Game
                     var cell = CellsContainer[cellIds];
                     if (cell != null && cell.CellObject == null)
                     {
-                        var terrain = Instantiate(componentToGetBy, transform);
+                        var terrain = Instantiate(terrainPrefab, transform);
                         terrain.SetId(_terrainPrefabName);
                         terrain.SetCells(cell);
                         PlayerProgress.AddDragObject(terrain);
