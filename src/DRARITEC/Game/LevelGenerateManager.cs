@@ -216,7 +216,7 @@ namespace DRARITEC.Game {
                     int posX = x - zoneAdditionalDecor;
                     int posZ = z - zoneAdditionalDecor;
                     // The tiles sit one level below cell height 0, under the ground layer.
-                    instantiated.transform.localPosition = new Vector3(CellSize.x * posX, +(-CellSize.y * 1), CellSize.z * posZ);
+                    instantiated.transform.localPosition = new Vector3(CellSize.x * posX, -CellSize.y * 1, CellSize.z * posZ);
                     instantiated.transform.localScale = Scale;
                     var pos = string.Format("{0}-{1}-{2}", posX, 0, posZ);
                     instantiated.name = granitPrefab.name + " " + pos;
