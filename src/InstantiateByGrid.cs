@@ -56,8 +56,8 @@ public class InstantiateByGrid : MonoBehaviour
     }
     private void ClearChilds(GameObject _obj)
     {
-        int c = _obj.transform.childCount;
-        for (int i = 0; i < c; i++)
+        int childCount = _obj.transform.childCount;
+        for (int i = 0; i < childCount; i++)
         {
             // Indexing by i still works because Destroy removes objects at the end of the frame,
             // so child indices don't shift during the loop.
