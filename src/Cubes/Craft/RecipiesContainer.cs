@@ -38,24 +38,24 @@ namespace Cubes.Craft
 
             foreach (var line in lines)
             {
-                var _list = line.Split(';').ToList();
-                if (string.IsNullOrEmpty(_list[0]))
+                var columns = line.Split(';').ToList();
+                if (string.IsNullOrEmpty(columns[0]))
                     continue;
 
                 // Первая строка - ключи всех свойств рецепта
-                if (_list[0] == "receipts")
+                if (columns[0] == "receipts")
                 {
-                    keyReceipts = _list;
+                    keyReceipts = columns;
                     keyReceipts.RemoveAt(0);
                 }
                 else
                 {
-                    string result = _list[0];
-                    _list.RemoveAt(0);
+                    string result = columns[0];
+                    columns.RemoveAt(0);
 
-                    for (int i = 0; i < _list.Count; i++)
+                    for (int i = 0; i < columns.Count; i++)
                     {
-                        string resource = _list[i];
+                        string resource = columns[i];
                         if (string.IsNullOrEmpty(resource))
                             continue;
 
