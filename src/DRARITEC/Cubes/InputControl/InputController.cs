@@ -380,9 +380,9 @@ namespace DRARITEC.Cubes.InputControl
             }
 
             //не удалось найти другой объект - по нулевой плоскости
-            Vector3 xyTouch = GetZeroYTouchPosition();
-            IntVector3 cellIndex = CellsContainer.GetCellIndex(xyTouch);
-            DragController.Dragging(cellIndex, xyTouch);
+            Vector3 groundPoint = GetZeroYTouchPosition();
+            IntVector3 cellIndex = CellsContainer.GetCellIndex(groundPoint);
+            DragController.Dragging(cellIndex, groundPoint);
         }
 
         private void UpdateDraggingObjectsTimer()
