@@ -91,13 +91,13 @@ namespace DRARITEC.Cubes.Navimesh
 
             // Each axis is resolved on its own by finding the cell whose Min..Max span holds the
             // coordinate. Both indices are then joined into the dictionary key.
-            CellGrid indexX = cellsX.Where(cell => point.x >= cell.Min.x && point.x < cell.Max.x).FirstOrDefault();
-            CellGrid indexZ = cellsY.Where(cell => point.z >= cell.Min.z && point.z < cell.Max.z).FirstOrDefault();
-            if (indexX == null || indexZ == null) {
+            CellGrid cellX = cellsX.Where(cell => point.x >= cell.Min.x && point.x < cell.Max.x).FirstOrDefault();
+            CellGrid cellZ = cellsY.Where(cell => point.z >= cell.Min.z && point.z < cell.Max.z).FirstOrDefault();
+            if (cellX == null || cellZ == null) {
                 return null;
             }
 
-            var id = indexX.X + "," + indexZ.Y;
+            var id = cellX.X + "," + cellZ.Y;
             CellGrid colCell  = null;
 
             try {
