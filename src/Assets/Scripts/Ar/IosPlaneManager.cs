@@ -107,9 +107,9 @@ namespace Assets.Scripts.Ar
 			if (Vector3.Dot(Camera.main.transform.forward, Vector3.down) > 0)
 			{
 				pos = Camera.main.ScreenToWorldPoint(screenPos);
-				Vector3 left = pos - Camera.main.transform.position;
-				Vector3 right = Vector3.Cross(left, Vector3.up);
-				Vector3 targetVec = Vector3.Cross(right, Vector3.up);
+				Vector3 toPoint = pos - Camera.main.transform.position;
+				Vector3 side = Vector3.Cross(toPoint, Vector3.up);
+				Vector3 targetVec = Vector3.Cross(side, Vector3.up);
 				rot = Quaternion.LookRotation(targetVec, Vector3.up);
 				return true;
 			}
